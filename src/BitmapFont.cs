@@ -26,3 +26,107 @@ public class BitmapCharKerning
 	public int SecondChar;			// The 'current' character
 	public float Amount;			// Kerning amount applied between the chars
 }
+
+/// <summary>
+/// A bitmap font: glyphs placed on a texture sheet, drawn as one quad per character.
+/// Strings are composed at unit height (one line height), then moved and scaled.
+/// </summary>
+public class BitmapFont : ScriptableObject
+{
+	public float LineHeight = 1;			// Line height on the texture sheet, in pixels
+	public Vector2 TextureSize;			// Size of a texture page, in pixels
+	public BitmapChar[] Chars;
+	public BitmapCharKerning[] Kernings;
+	public Material PageMaterial;			// Material of the texture page
+	public Color TextColor = Color.white;
+
+	BitmapChar GetBitmapChar(int c)
+	{
+		foreach(BitmapChar bc in Chars)
+		{
+			if(bc.Id == c) {return bc;}
+		}
+		return null;
+	}
+
+	float GetKerning(int first, int second)
+	{
+		if(Kernings == null) {return 0;}
+		foreach(BitmapCharKerning k in Kernings)
+		{
+			if(k.FirstChar == first && k.SecondChar == second) {return k.Amount;}
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// One quad per known glyph at unit height, x from 0; pos is top-down, uv bottom-up.
+	/// </summary>
+	public BitmapString ComposeString(string text)
+	{
+		System.Collections.Generic.List<Rect> pos = new System.Collections.Generic.List<Rect>();
+		System.Collections.Generic.List<Rect> uv = new System.Collections.Generic.List<Rect>();
+		float x = 0;
+		int prev = -1;
+		foreach(char c in text ?? "")
+		{
+			BitmapChar bc = GetBitmapChar(c);
+			if(bc == null) {continue;}
+			x += GetKerning(prev, c);
+			pos.Add(new Rect((x + bc.Offset.x) / LineHeight, bc.Offset.y / LineHeight, bc.Size.x / LineHeight, bc.Size.y / LineHeight));
+			uv.Add(new Rect(bc.Position.x / TextureSize.x, 1 - (bc.Position.y + bc.Size.y) / TextureSize.y, bc.Size.x / TextureSize.x, bc.Size.y / TextureSize.y));
+			x += bc.XAdvance;
+			prev = c;
+		}
+		BitmapString s = new BitmapString();
+		s.mat = PageMaterial;
+		s.color = TextColor;
+		s.pos = pos.ToArray();
+		s.uv = uv.ToArray();
+		return s;
+	}
+
+	/// <summary>
+	/// A copy of a composed string, its quads moved to position and scaled to height.
+	/// </summary>
+	public BitmapString RescaleString(BitmapString s, Vector2 position, float height)
+	{
+		BitmapString r = new BitmapString();
+		r.mat = s.mat;
+		r.color = s.color;
+		r.uv = s.uv;
+		r.pos = new Rect[s.pos.Length];
+		for(int i = 0; i < s.pos.Length; i++)
+		{
+			Rect p = s.pos[i];
+			r.pos[i] = new Rect(position.x + p.x * height, position.y + p.y * height, p.width * height, p.height * height);
+		}
+		return r;
+	}
+
+	public Vector2 CalculateSize(string text, float height)
+	{
+		float x = 0;
+		int prev = -1;
+		foreach(char c in text ?? "")
+		{
+			BitmapChar bc = GetBitmapChar(c);
+			if(bc == null) {continue;}
+			x += GetKerning(prev, c) + bc.XAdvance;
+			prev = c;
+		}
+		return new Vector2(x * height / LineHeight, height);
+	}
+
+	public void Render(Vector2 position, string text, float height, Color color)
+	{
+		BitmapString s = RescaleString(ComposeString(text), position, height);
+		Color old = GUI.color;
+		GUI.color = color;
+		for(int i = 0; i < s.pos.Length; i++)
+		{
+			GUI.DrawTextureWithTexCoords(s.pos[i], PageMaterial.mainTexture, s.uv[i]);
+		}
+		GUI.color = old;
+	}
+}

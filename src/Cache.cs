@@ -52,7 +52,7 @@ public static class Cache {
 		return false;
 	}
 	
-	static public void Kill(MonoBehaviour b) {
+	static public void Kill<T>(T b) where T : MonoBehaviour {
 		// Already inactive objects are taken as pooled, so no object is pushed twice.
 		if (!b.gameObject.active)
 			return;

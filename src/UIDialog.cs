@@ -129,7 +129,7 @@ public class UIDialog : UIRootItem {
 		Show(action);
 	}
 	
-	public void ShowMessage(string message, Action<RetButton> action) 
+	public void ShowMessage(string message, Action<RetButton> action = null) 
 	{
 		m_Message = message;
 		m_LeftButton = string.Empty;

@@ -91,9 +91,9 @@ public class Unit : MonoBehaviour
 
     protected virtual void Start()
     {
-        // With SpawnPoint.NONE the position set in the scene or by the creator is kept and Spawner
+        // With SpawnPoint.None the position set in the scene or by the creator is kept and Spawner
         // stays null.
-        if (m_SpawnPoint != SpawnPoint.NONE)
+        if (m_SpawnPoint != SpawnPoint.None)
         {
             m_Spawner = UnitSpawner.GetSpawner(m_SpawnPoint);
             if (m_AutoSpawnPosition)

@@ -592,8 +592,8 @@ public class WaveManager : MonoBehaviour {
 					unit.Membership.Team = Team;
 
 					UnitColor uc = entry.m_Color;
-					if (uc == UnitColor.Unset) {
-						uc = UnityEngine.Random.value > 0.5f ? UnitColor.Central : UnitColor.Muscular;
+					if (uc == UnitColor.None) {
+						uc = UnityEngine.Random.value > 0.5f ? UnitColor.Green : UnitColor.Red;
 					}
 					unit.Membership.Color = uc;
 					m_CurrentUnits.Add(unit);

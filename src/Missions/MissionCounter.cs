@@ -177,7 +177,7 @@ namespace Missions
 			if (munition is Bullet || munition is Laser)
 			{
 				//attaque defensive ...
-				if (Base.Instance.MunitionCat == MunitionCategory.def) counter ++;
+				if (Base.Instance.MunitionCat == MunitionCategory.Basic) counter ++;
 			}
 		}
 		public override void on_battle_begin(Team myteam)

@@ -1,0 +1,16 @@
+using System.IO;
+using UnityEngine;
+
+/// <summary>A fresh engine stand-in and a temporary save folder for each test.</summary>
+public static class TestWorld
+{
+	public static string Fresh()
+	{
+		Engine.Reset();
+		Cache.ForgetAll();
+		string path = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
+		Directory.CreateDirectory(path);
+		Application.persistentDataPath = path;
+		return path;
+	}
+}
