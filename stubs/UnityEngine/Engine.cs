@@ -28,6 +28,8 @@ namespace UnityEngine
 		/// <summary>Every level applied, in order.</summary>
 		public static List<string> LoadedLevels = new List<string>();
 		public static bool QuitRequested;
+		/// <summary>Whether a WWW download is still running.</summary>
+		public static bool Downloading { get { return WWW.s_pending > 0; } }
 		public static string OpenedURL;
 		/// <summary>Exceptions thrown by the game's code during frames and messages (logged, as the engine does).</summary>
 		public static List<Exception> Exceptions = new List<Exception>();

@@ -141,19 +141,23 @@ namespace UnityEngine
 	/// <summary>A real HTTP GET (HttpClient, so the standard proxy setting applies).</summary>
 	public class WWW : IDisposable
 	{
+		internal static int s_pending;
 		Task<byte[]> m_task;
 
 		public WWW(string url)
 		{
+			System.Threading.Interlocked.Increment(ref s_pending);
 			m_task = Task.Run(async () =>
 			{
 				using (HttpClient client = new HttpClient())
+				try
 				{
 					client.Timeout = TimeSpan.FromSeconds(20);
 					HttpResponseMessage r = await client.GetAsync(url);
 					r.EnsureSuccessStatusCode();
 					return await r.Content.ReadAsByteArrayAsync();
 				}
+				finally { System.Threading.Interlocked.Decrement(ref s_pending); }
 			});
 		}
 

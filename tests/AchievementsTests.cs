@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using Stockage;
+using UnityEngine;
+using Xunit;
+
+public class AchievementsTests : IDisposable
+{
+	/// <summary>
+	/// The first scene's "Game" object; its first frame signs in the stand-in's user "1", which loads
+	/// that account and its achievements.
+	/// </summary>
+	static Account SignIn()
+	{
+		GameObject go = new GameObject("Game");
+		Grades grades = go.AddComponent<Grades>();
+		grades.mission_def = new Mission[0];
+		grades.m_StarsToNext = new int[101];
+		go.AddComponent<SocialCandy>();
+		Account account = null;
+		go.AddComponent<Game>().AccountChanged += a => account = a;
+		Engine.Frame();
+		return account;
+	}
+
+	public void Dispose() { Achievements.s_state = null; }
+
+	[Fact]
+	public void KillsReachingGoalRaiseAchievedOnceEvenAfterSaveAndLoad()
+	{
+		TestWorld.Fresh();
+		Account first = SignIn();
+		Game.Instance.OnApplicationQuit(); // saved: no longer dirty
+		List<string> titles = new List<string>();
+		Achievements.AchievedHandler handler = info => titles.Add(info.title);
+		Achievements.Achieved += handler;
+		try
+		{
+			for (int i = 0; i < 99; i++) Achievements.unit_killed(null);
+			Assert.Empty(titles);
+			Achievements.unit_killed(null);
+			Assert.Equal(new[] { "100 kills" }, titles);
+
+			// the dirty account is saved on the user change, then read back from its file
+			Account again = null;
+			Game.Instance.AccountChanged += a => again = a;
+			SocialCandy.Instance.switch_user(int.Parse(first.m_user_id), first.m_user_id);
+			Assert.NotSame(first, again);
+			for (int i = 0; i < 100; i++) Achievements.unit_killed(null);
+			Assert.Single(titles);
+		}
+		finally { Achievements.Achieved -= handler; }
+	}
+
+	[Fact]
+	public void TenthGameMakesGiftShow()
+	{
+		TestWorld.Fresh();
+		Account account = SignIn();
+		GameObject sounds = new GameObject("UISounds");
+		sounds.AddComponent<AudioSource>();
+		sounds.AddComponent<UISounds>();
+		GameObject panel = new GameObject("Gift Menu");
+		new GameObject("GiftName").AddComponent<UIText>().transform.parent = panel.transform;
+		new GameObject("GiftIcon").AddComponent<UIImage>().transform.parent = panel.transform;
+		panel.AddComponent<UIAnimation>();
+		MenuGift gift = panel.AddComponent<MenuGift>();
+		gift.m_gifts = new[] { new Gift { description = "3 lives", marker = "liveup" } };
+
+		for (int i = 0; i < 9; i++) Achievements.start_game();
+		Assert.False(gift.Show());
+		Achievements.start_game();
+		Assert.True(gift.Show());
+		Assert.Equal(4, account.get_counter("liveup"));
+	}
+}
