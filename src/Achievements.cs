@@ -94,7 +94,7 @@ public static class Achievements
 	static void set(string counter, int value)
 	{
 		s_state.m_counts[counter] = value;
-		//MUT
+		Game.Instance.m_account_dirty = true;
 
 		foreach (AchievementInfo info in s_table)
 		{

@@ -94,7 +94,7 @@ public class MenuStoreL : MonoBehaviour {
             switch (item.name) {
                 case "backButtonStoreL":
                     UI.GoBack(this);
-                    break;
+                    return;
                 case "EquipButton":
                     equip(m_opened_product);
                     build_catalogue();

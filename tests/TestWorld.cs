@@ -8,6 +8,8 @@ public static class TestWorld
 	{
 		Engine.Reset();
 		Cache.ForgetAll();
+		Achievements.s_state = null;
+		for (int i = 0; i < 3; i++) MissionCounters.missions[i] = null;
 		string path = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
 		Directory.CreateDirectory(path);
 		Application.persistentDataPath = path;
