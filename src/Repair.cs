@@ -46,13 +46,14 @@ public class Repair : MonoBehaviour
 	void HandleM_SpriteOnLastFrame (Sprite sender)
 	{
 		enabled = false;
-		m_Sprite.enabled = true;
+		m_Sprite.enabled = false;
 	}
 
 	// This function is called when the object becomes enabled and active.
 	void OnEnable ()
 	{
 		m_Sprite.m_TimeOffset = 0;
+		m_Sprite.enabled = true;
 
 		// Heals only when a base with a Damageable exists; each enable heals once.
 		Base basis = Base.Instance;

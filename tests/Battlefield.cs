@@ -49,10 +49,11 @@ public static partial class Battlefield
 		UI.GoPage("HUD ingame");
 	}
 
-	/// <summary>Leaves the battle as a level change does (call it as a test ends): OnDestroy unhooks the HUD from the static Score and Storm.</summary>
+	/// <summary>Leaves the battle as a level change does (call it as a test ends): OnDestroy unhooks the HUD from the static Score and Storm; the static clock its on_disable paused runs again.</summary>
 	public static void Leave()
 	{
 		Application.LoadLevel("Menu_en");
+		Timer.Paused = false;
 	}
 
 	/// <summary>Blank art: one sheet of `frames` frames at 30 per second for each name.</summary>
@@ -263,7 +264,7 @@ public static partial class Battlefield
 		UIText text = item as UIText;
 		if (text != null)
 		{
-			if (s_font == null) s_font = new BitmapFont { LineHeight = 16, TextureSize = new Vector2(64, 64), Chars = new BitmapChar[0], Kernings = new BitmapCharKerning[0], PageMaterial = new Material(null) };
+			if (s_font == null) s_font = new BitmapFont { LineHeight = 16, TextureSize = new Vector2(64, 64), Chars = new BitmapChar[0], Kernings = new BitmapCharKerning[0], PageMaterial = new Material((Shader)null) };
 			text.m_font = s_font;
 		}
 		return item;

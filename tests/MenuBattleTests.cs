@@ -2,8 +2,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Briefing and debrief, base destroyed, game over, pause and credits pages, pressed through the real input path.</summary>
-public class MenuBattleTests
+public class MenuBattleTests : System.IDisposable
 {
+	public void Dispose() { Battlefield.Leave(); Timer.Paused = false; }
+
 	static UIBaseItem Sub(Component page, string name) { return UI.SubItem<UIBaseItem>(page, name); }
 
 	static void ShowDebriefAndWait(MenuDebrief debrief)

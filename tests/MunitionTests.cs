@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,7 @@ public class MunitionTests
 		TestWorld.Fresh();
 		Engine.Frame();
 		Timer.Paused = false;
+		Timer.set_freeze(Team.Human, false);
 		Timer.init();
 		Combo combo = Engine.Prefab("Combo").AddComponent<Combo>();
 		combo.m_ComboRatio = new[] { 1, 2, 3 };
@@ -17,6 +19,8 @@ public class MunitionTests
 		Effect<Spark>("Effects/spark/spark");
 		Effect<Explosion>("Effects/explosion/explosion");
 		new GameObject("wavemanager").AddComponent<WaveManager>().enabled = false;
+		// Engine.Reset sends no OnDestroy, so an earlier test's HUD would still listen to the score: a fresh Score.
+		typeof(Score).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Score.Instance.Reset();
 	}
 

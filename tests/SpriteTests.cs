@@ -125,7 +125,9 @@ public class SpriteTests
 		Explosion e = Explosion.Create(Vector3.zero, Team.Alien, 1f);
 		List<int> masked = new List<int>();
 		e.OnMaskingExplosion += delegate(Explosion s) { masked.Add(s.Sprite.CurrentFrame); };
-		Assert.True(Run(() => !e.gameObject.active, 25));
+		bool done = Run(() => !e.gameObject.active, 25);
+		Timer.set_freeze(Team.Alien, false);
+		Assert.True(done);
 		Assert.Equal("alien", e.Sprite.SpriteSheet.m_Name);
 		Assert.Equal(new[] { 3 }, masked.ToArray());
 		Assert.True(e.Sprite.IsLastFrame);

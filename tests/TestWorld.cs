@@ -9,7 +9,9 @@ public static class TestWorld
 		Engine.Reset();
 		Cache.ForgetAll();
 		Achievements.s_state = null;
-		for (int i = 0; i < 3; i++) MissionCounters.missions[i] = null;
+		for (int i = 0; i < 3; i++) { MissionCounters.missions[i] = null; Timer.set_freeze((Team)i, false); }
+		Timer.Paused = false;
+		Timer.init();
 		string path = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
 		Directory.CreateDirectory(path);
 		Application.persistentDataPath = path;

@@ -14,7 +14,7 @@ namespace UnityEngine
 		static List<GameObject> s_all = new List<GameObject>();
 		static List<Object> s_pendingDestroy = new List<Object>();
 		static string s_pendingLevel;
-		static bool s_inFrame;
+		static bool s_inFrame, s_resetting;
 		internal static bool s_makingPrefab;
 		internal static Dictionary<string, Object> s_resources = new Dictionary<string, Object>();
 		static Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
@@ -39,6 +39,11 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// The scene is destroyed as a level change would (OnDisable, OnDestroy), then what was kept, then the rest.
+			s_inFrame = false; LevelLoaded = null; s_resetting = true;
+			foreach (GameObject go in SceneObjects()) if (go.transform.m_parent == null && !go.m_keep) DoDestroy(go);
+			foreach (GameObject go in SceneObjects()) if (go.transform.m_parent == null) DoDestroy(go);
+			s_resetting = false;
 			foreach (GameObject go in s_all) { go.m_destroyed = true; foreach (Component c in go.m_components) c.m_destroyed = true; }
 			s_all.Clear(); s_pendingDestroy.Clear(); s_pendingLevel = null; s_inFrame = false; s_resources.Clear();
 			LevelLoaded = null; LevelNames.Clear(); LoadedLevels.Clear(); QuitRequested = false; OpenedURL = null; Exceptions.Clear();
@@ -243,6 +248,8 @@ namespace UnityEngine
 				c.gameObject.m_components.Remove(c);
 				return;
 			}
+			if (go.m_dying) return;
+			go.m_dying = true;
 			foreach (Transform t in go.transform.m_children.ToArray()) DoDestroy(t.gameObject);
 			foreach (Component c in go.m_components.ToArray()) Kill(c);
 			go.m_destroyed = true;
@@ -264,6 +271,7 @@ namespace UnityEngine
 
 		internal static void LoadLevel(string name)
 		{
+			if (s_resetting) return;
 			if (s_inFrame) s_pendingLevel = name;
 			else ApplyLevel(name);
 		}

@@ -61,7 +61,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal List<Component> m_components = new List<Component>();
-		internal bool m_active = true, m_keep, m_asset;
+		internal bool m_active = true, m_keep, m_asset, m_dying;
 		Transform m_transform;
 		public int layer;
 		public string tag = "Untagged";

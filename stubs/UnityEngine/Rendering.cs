@@ -55,7 +55,14 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public Material material = new Material(null);
+		public Material sharedMaterial = new Material((Shader)null);
+		Material m_material;
+		// As the engine does, a renderer's own copy of its shared material, made on first use.
+		public Material material
+		{
+			get { return m_material ?? (m_material = sharedMaterial == null ? new Material((Shader)null) : new Material(sharedMaterial)); }
+			set { m_material = sharedMaterial = value; }
+		}
 		// The object's box: its position and scale.
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
@@ -91,6 +98,7 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public int renderQueue;
 		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; renderQueue = source.renderQueue; }
 		public bool SetPass(int pass) { return true; }
 	}
 

@@ -62,7 +62,8 @@ namespace UnityEngine
 			frameCount++;
 		}
 		internal static void LevelLoaded() { s_levelTime = time; }
-		internal static void Reset() { time = deltaTime = realtimeSinceStartup = s_levelTime = 0; timeScale = 1; frameCount = 0; }
+		// As in one run of the engine, frameCount and realtimeSinceStartup go on.
+		internal static void Reset() { time = deltaTime = s_levelTime = 0; timeScale = 1; }
 	}
 
 	public struct Touch
