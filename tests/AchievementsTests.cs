@@ -1,35 +1,15 @@
-using System;
 using System.Collections.Generic;
 using Stockage;
 using UnityEngine;
 using Xunit;
 
-public class AchievementsTests : IDisposable
+public class AchievementsTests
 {
-	/// <summary>
-	/// The first scene's "Game" object; its first frame signs in the stand-in's user "1", which loads
-	/// that account and its achievements.
-	/// </summary>
-	static Account SignIn()
-	{
-		GameObject go = new GameObject("Game");
-		Grades grades = go.AddComponent<Grades>();
-		grades.mission_def = new Mission[0];
-		grades.m_StarsToNext = new int[101];
-		go.AddComponent<SocialCandy>();
-		Account account = null;
-		go.AddComponent<Game>().AccountChanged += a => account = a;
-		Engine.Frame();
-		return account;
-	}
-
-	public void Dispose() { Achievements.s_state = null; }
-
 	[Fact]
 	public void KillsReachingGoalRaiseAchievedOnceEvenAfterSaveAndLoad()
 	{
-		TestWorld.Fresh();
-		Account first = SignIn();
+		// The first scene's sign-in of the stand-in's user "1" loads that account and its achievements.
+		Account first = Battlefield.Boot().m_account;
 		Game.Instance.OnApplicationQuit(); // saved: no longer dirty
 		List<string> titles = new List<string>();
 		Achievements.AchievedHandler handler = info => titles.Add(info.title);
@@ -55,8 +35,7 @@ public class AchievementsTests : IDisposable
 	[Fact]
 	public void TenthGameMakesGiftShow()
 	{
-		TestWorld.Fresh();
-		Account account = SignIn();
+		Account account = Battlefield.Boot().m_account;
 		GameObject sounds = new GameObject("UISounds");
 		sounds.AddComponent<AudioSource>();
 		sounds.AddComponent<UISounds>();

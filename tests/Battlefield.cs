@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using SimpleSprite;
 using UnityEngine;
 
@@ -20,11 +18,6 @@ public static partial class Battlefield
 		FirstScene.Build();
 		Engine.Frame();
 		UnityEngine.Object.Destroy(GameObject.Find("SplashLoader"));
-		Timer.Paused = false;
-		Timer.set_freeze(Team.Alien, false);
-		Timer.set_freeze(Team.Human, false);
-		// Engine.Reset destroys objects without OnDestroy, so the spawners' static registry is emptied as a level unload would.
-		((IDictionary)typeof(UnitSpawner).GetField("spawners", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		return Game.Instance;
 	}
 

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,8 +18,6 @@ public class MunitionTests
 		Effect<Spark>("Effects/spark/spark");
 		Effect<Explosion>("Effects/explosion/explosion");
 		new GameObject("wavemanager").AddComponent<WaveManager>().enabled = false;
-		// Engine.Reset sends no OnDestroy, so an earlier test's HUD would still listen to the score: a fresh Score.
-		typeof(Score).GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Score.Instance.Reset();
 	}
 

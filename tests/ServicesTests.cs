@@ -5,26 +5,16 @@ using Xunit;
 /// <summary>The game's code through the outside-service stand-ins: billing (SocialCandy) and the promotion picker.</summary>
 public class ServicesTests
 {
-	/// <summary>The first scene's "Game" object with its catalogue; the account comes from the sign-in on the first frame.</summary>
+	/// <summary>The first scene's "Game" signed in (Battlefield.Boot), given this catalogue, and the UISounds the store plays.</summary>
 	static Stockage.Account SignIn(params Catalogue.Good[] goods)
 	{
-		TestWorld.Fresh();
+		Game game = Battlefield.Boot();
 		GameObject sounds = new GameObject("UISounds");
 		sounds.AddComponent<AudioSource>();
 		sounds.AddComponent<UISounds>();
-		GameObject go = new GameObject("Game");
-		Game game = go.AddComponent<Game>();
-		Grades grades = go.AddComponent<Grades>();
-		grades.mission_def = new Mission[0];
-		grades.m_StarsToNext = new int[101];
-		go.AddComponent<ShopPubData>();
-		go.AddComponent<SocialCandy>();
-		Stockage.Account account = null;
-		game.AccountChanged += a => account = a;
-		Engine.Frame();
 		game.m_catalogue = new Catalogue.Catalogue { goods = goods };
-		Assert.NotNull(account);
-		return account;
+		Assert.NotNull(game.m_account);
+		return game.m_account;
 	}
 
 	static Catalogue.Good Good(string code, int price, bool papaya = false, string marker = null, params string[] required)

@@ -89,25 +89,20 @@ public class StartTests
 		byte[] blob = File.ReadAllBytes(Catalogue.Catalogue.Filename);
 		File.Delete(Catalogue.Catalogue.Filename);
 
-		IWebProxy proxy = HttpClient.DefaultProxy;
-		try
-		{
-			Game game;
-			using (Server server = new Server(url => url.EndsWith("/avad") ? blob : Encoding.ASCII.GetBytes("VersionCode=5\nVersionDisplayCode=2.0\n\n")))
-				game = Boot(path, server.Port);
-			Assert.Equal("7", game.m_catalogue.version);
-			Assert.Equal("served", game.find_good("idAmmo12").name);
-			Assert.True(game.NewVersionAvailable);
-			Assert.Equal("2.0", game.NewVersionDisplay);
-			Assert.Equal(5, game.NewVersionCode);
+		Game game;
+		using (Server server = new Server(url => url.EndsWith("/avad") ? blob : Encoding.ASCII.GetBytes("VersionCode=5\nVersionDisplayCode=2.0\n\n")))
+			game = Boot(path, server.Port);
+		Assert.Equal("7", game.m_catalogue.version);
+		Assert.Equal("served", game.find_good("idAmmo12").name);
+		Assert.True(game.NewVersionAvailable);
+		Assert.Equal("2.0", game.NewVersionDisplay);
+		Assert.Equal(5, game.NewVersionCode);
 
-			// Server down: the file on disk is used and no version is announced.
-			int closed;
-			using (Server down = new Server(url => null)) closed = down.Port;
-			game = Boot(path, closed);
-			Assert.Equal("7", game.m_catalogue.version);
-			Assert.False(game.NewVersionAvailable);
-		}
-		finally { HttpClient.DefaultProxy = proxy; }
+		// Server down: the file on disk is used and no version is announced.
+		int closed;
+		using (Server down = new Server(url => null)) closed = down.Port;
+		game = Boot(path, closed);
+		Assert.Equal("7", game.m_catalogue.version);
+		Assert.False(game.NewVersionAvailable);
 	}
 }

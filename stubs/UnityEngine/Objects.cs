@@ -301,7 +301,6 @@ namespace UnityEngine
 			}
 		}
 		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
-		public int childCount { get { return m_children.Count; } }
 		public int GetChildCount() { return m_children.Count; }
 		public Transform GetChild(int i) { return m_children[i]; }
 		public void DetachChildren() { foreach (Transform t in m_children.ToArray()) t.parent = null; }
