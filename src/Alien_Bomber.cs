@@ -63,8 +63,8 @@ public class Alien_Bomber : Unit
         base.Start();
         InitDebug();
         Sprite.SpriteSheet = Library.GetSpriteSheet ("idle-" + Membership.ColorString);
-        // Starts in whatever m_State the inspector holds, unlike the other units, which reset it
-        // to Move.
+        // A bomber taken back from the cache starts over from Move, as a new one does.
+        m_State = State.Move;
         NextState();
     }
 

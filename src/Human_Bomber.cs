@@ -39,6 +39,7 @@ public class Human_Bomber : Unit {
     Sprite.SpriteSheet = Library.GetSpriteSheet ( "idle-" + Membership.ColorString ) ;
     
     // change sprite to ready
+    m_State = State.Move ;
     NextState () ;
   }
 
