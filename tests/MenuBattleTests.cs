@@ -4,7 +4,7 @@ using Xunit;
 /// <summary>Briefing and debrief, base destroyed, game over, pause and credits pages, pressed through the real input path.</summary>
 public class MenuBattleTests : System.IDisposable
 {
-	public void Dispose() { Battlefield.Leave(); Timer.Paused = false; }
+	public void Dispose() { Battlefield.Leave(); }
 
 	static UIBaseItem Sub(Component page, string name) { return UI.SubItem<UIBaseItem>(page, name); }
 

@@ -9,8 +9,6 @@ public class MunitionTests
 	{
 		TestWorld.Fresh();
 		Engine.Frame();
-		Timer.Paused = false;
-		Timer.set_freeze(Team.Human, false);
 		Timer.init();
 		Combo combo = Engine.Prefab("Combo").AddComponent<Combo>();
 		combo.m_ComboRatio = new[] { 1, 2, 3 };

@@ -16,9 +16,6 @@ public class SpriteTests
 	static void Fresh()
 	{
 		TestWorld.Fresh();
-		Timer.Paused = false;
-		Timer.set_freeze(Team.Alien, false);
-		Timer.set_freeze(Team.Human, false);
 		Engine.Frame();
 		Timer.init();
 	}
