@@ -209,6 +209,14 @@ public class MenuGreetings : MonoBehaviour
             Start();
             return;
         }
+        foreach (UIBaseItem item in GetComponent<UIRootItem>().m_released)
+        {
+            if (item.name == "BackButton")
+            {
+                UI.GoBack(this);
+                return;
+            }
+        }
 
         step_do();
     }

@@ -183,6 +183,9 @@ public class MenuMain : MonoBehaviour
                 case "BarracksButton":
                     target = Target.barracks;
                     break;
+                case "CreditsButton":
+                    UI.GoPage("Credits Menu", this);
+                    return;
 
                 case "PapayaLinkButton":
                     try

@@ -192,23 +192,4 @@ public class MenuBattleTests : System.IDisposable
 		Assert.True(UI.Item("jauge base right").enabled);
 		Assert.True(Sub(menu, "CanonPointeGauche02").enabled);
 	}
-
-	[Fact]
-	public void CreditsCycleParagraphsWhileShown()
-	{
-		TestWorld.Fresh();
-		MenuGreetings credits = UiKit.Credits();
-		credits.m_FadeTime = credits.m_DisplayTime = 0.2f;
-		UIText[] lines = credits.m_lines;
-
-		Assert.True(Engine.RunUntil(() => lines[2].m_text == "DEVELOPED BY", 50));
-		Assert.True(Engine.RunUntil(() => lines[0].m_text == "GM / EXECUTIVE PRODUCER", 200));
-		Assert.Equal("ALEX MARTIN", lines[1].m_text);
-		Assert.True(Engine.RunUntil(() => lines[7].m_text == "KEVIN MOREL", 1000));
-		Assert.True(Engine.RunUntil(() => lines[2].m_text == "DEVELOPED BY", 200));
-
-		credits.GetComponent<UIRootItem>().enabled = false;
-		Engine.Frames(100);
-		Assert.Equal("DEVELOPED BY", lines[2].m_text);
-	}
 }

@@ -38,6 +38,32 @@ public class MenuHomeTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void CreditsOpenFromHomeCycleParagraphsAndGoBack()
+	{
+		Home();
+		MenuGreetings credits = UiKit.Credits();
+		credits.m_FadeTime = credits.m_DisplayTime = 0.2f;
+		UIText[] lines = credits.m_lines;
+
+		UiKit.Click("CreditsButton");
+		Assert.True(UI.Item("Credits Menu").enabled);
+		Assert.False(UI.Item("Home Menu").enabled);
+		Assert.Equal("DEVELOPED BY", lines[2].m_text);
+		Assert.True(Engine.RunUntil(() => lines[0].m_text == "GM / EXECUTIVE PRODUCER", 200));
+		Assert.Equal("ALEX MARTIN", lines[1].m_text);
+		Assert.True(Engine.RunUntil(() => lines[7].m_text == "KEVIN MOREL", 1000));
+		Assert.True(Engine.RunUntil(() => lines[2].m_text == "DEVELOPED BY", 200));
+		Assert.True(Engine.RunUntil(() => lines[0].m_text == "GM / EXECUTIVE PRODUCER", 200));
+
+		UiKit.Click("BackButton");
+		Assert.True(UI.Item("Home Menu").enabled);
+		Assert.False(UI.Item("Credits Menu").enabled);
+		UiKit.Click("CreditsButton");
+		Assert.Equal("DEVELOPED BY", lines[2].m_text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	[Theory]
 	[InlineData(0, "Tutorial_Partie1", 1)]
 	[InlineData(3, "Battlefield Alien", 4)]

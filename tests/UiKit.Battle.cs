@@ -117,13 +117,14 @@ public static partial class UiKit
 		return Finish<MenuPause>(page);
 	}
 
-	/// <summary>The shown page "Credits Menu" with MenuGreetings over eight lines.</summary>
+	/// <summary>The hidden page "Credits Menu" with MenuGreetings over eight lines, and its "BackButton".</summary>
 	public static MenuGreetings Credits()
 	{
-		UIRootItem page = Battlefield.Page("Credits Menu", true);
+		UIRootItem page = Battlefield.Page("Credits Menu", false);
 		Camera();
 		UIText[] lines = new UIText[8];
 		for (int i = 0; i < 8; i++) lines[i] = Text(page, "line" + i, "", 100, 100 + 20 * i);
+		Button(page, "BackButton", 10, 500);
 		MenuGreetings menu = page.gameObject.AddComponent<MenuGreetings>();
 		menu.m_lines = lines;
 		page.gameObject.active = true;

@@ -36,7 +36,7 @@ public static partial class UiKit
 		UIRootItem page = Page("Home Menu");
 		string[] names = { "OpenPanneauButton", "PanneauDroite", "BarracksButton", "PapayaButton", "MissionsButton",
 			"AchievementsButton", "QuitGameButton", "Achievements Menu", "Missions Menu", "CadenasAlien", "PlayAlien",
-			"PlayAlienButton", "PlayHumanButton" };
+			"PlayAlienButton", "PlayHumanButton", "CreditsButton" };
 		for (int i = 0; i < names.Length; i++)
 		{
 			UIImage b = Button(page, names[i], 10 + i % 4 * 130, 10 + i / 4 * 50);
