@@ -360,6 +360,9 @@ public class Grades : MonoBehaviour
     public void init()
     {
         compose_dictionaries();
+        // A new user starts from no star at rank 1; set directly, so no rank bonus is paid.
+        acquiered_stars = 0;
+        current_rank = 1;
         missions_pool = new List<Mission>(mission_def);
         for (int i = 0; i < 3; i++)
         {

@@ -12,6 +12,9 @@ public static class Program
 		Directory.CreateDirectory(folder);
 		Engine.Reset();
 		Application.persistentDataPath = folder;
+		// The start runs on a connected machine: the game downloads its catalogue and version lines (offline it
+		// keeps the file on disk).
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		string user = Environment.GetEnvironmentVariable("GAME_USER") ?? "1";
 		bool saved_before = File.Exists(Path.Combine(folder, user + ".db"));
 
@@ -37,7 +40,8 @@ public static class Program
 			Mission m = grades.Missions[i];
 			Console.WriteLine("mission " + (i + 1) + "   : " + (m == null ? "-" : m.code + " " + m.description + " (" + MissionCounters.missions[i].counter + ")"));
 		}
-		foreach (Catalogue.Good g in game.m_catalogue.goods)
+		if (game.m_catalogue == null) Console.WriteLine("catalogue   : none");
+		else foreach (Catalogue.Good g in game.m_catalogue.goods)
 			Console.WriteLine("good        : " + g.productcode + " " + g.category + " " + g.price + (g.currencyPapaya ? " (real money)" : " coins"));
 		Console.WriteLine("version     : " + (game.NewVersionAvailable ? "new version " + game.NewVersionDisplay : "no new version"));
 		Console.WriteLine("level       : " + Application.loadedLevelName);

@@ -88,6 +88,24 @@ public class GradesTests : System.IDisposable
 	}
 
 	[Fact]
+	public void AUserSignedInAfterAnotherStartsWithNoStarAtRankOne()
+	{
+		Game game = Battlefield.Boot();
+		Grades grades = game.GetComponent<Grades>();
+		SocialCandy.Instance.switch_user(55, "55");
+		grades.Stars = 7;
+		Assert.Equal(3, grades.Rank);
+
+		SocialCandy.Instance.switch_user(91, "91");
+		Assert.Equal("91", game.m_account.m_user_id);
+		Assert.Equal(0, grades.Stars);
+		Assert.Equal(1, grades.Rank);
+		Assert.Equal(0, grades.OverStars);
+		Assert.Equal(0, game.m_account.m_grade.m_stars);
+		Assert.Equal(0u, game.m_account.Coins);
+	}
+
+	[Fact]
 	public void RefillDrawsWithinTheRankStarCapAndAudienceThenRestartsThePool()
 	{
 		Game game = Battlefield.Boot();

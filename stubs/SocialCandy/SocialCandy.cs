@@ -52,7 +52,7 @@ public class SocialCandy : Singleton<SocialCandy>
 
     public bool GameIsPlaying { get; set; }
 
-    public bool IsConnected { get { return false; } }
+    public bool IsConnected { get { return f_signed_in; } }
 
     public void buy(Catalogue.Good good, Action<bool, Catalogue.Good> done)
     {

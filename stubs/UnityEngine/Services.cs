@@ -151,15 +151,15 @@ namespace UnityEngine
 			m_task = Task.Run(async () =>
 			{
 				using (HttpClient client = new HttpClient())
-				try
 				{
 					client.Timeout = TimeSpan.FromSeconds(20);
 					HttpResponseMessage r = await client.GetAsync(url);
 					r.EnsureSuccessStatusCode();
 					return await r.Content.ReadAsByteArrayAsync();
 				}
-				finally { System.Threading.Interlocked.Decrement(ref s_pending); }
 			});
+			// Counted down once the task has completed, so isDone is true when Downloading turns false.
+			m_task.ContinueWith(t => System.Threading.Interlocked.Decrement(ref s_pending));
 		}
 
 		public bool isDone { get { return m_task.IsCompleted; } }
