@@ -110,5 +110,20 @@ public class FlameLauncher : BulletLauncher
 
     void oneshoot(int first, int num)
     {
+        // The particles emitted this frame make one flame munition, taken as BulletLauncher.Launch
+        // takes its munition.
+        Flame flame;
+        bool a = Cache.Instance((Flame)m_Munition, out flame);
+        flame.gameObject.layer = LayerMask.NameToLayer("munition " + Membership.Team.ToString().ToLowerInvariant());
+        flame.Membership.Team = Membership.Team;
+        flame.Membership.Color = Membership.Color;
+        flame.m_Pool = m_flamepool;
+        flame.m_Info = new ColliderInfo();
+        flame.m_Info.id_first_particle = first;
+        flame.m_Info.num_particles = num;
+        if (a)
+        {
+            flame.transform.SendMessage("Start", SendMessageOptions.DontRequireReceiver);
+        }
     }
 }

@@ -146,7 +146,38 @@ public class FlamePool : MonoBehaviour {
 			p.lifetime += dt;
 			p.pos += p.speed * dt;
 			p.speed += acc * dt;	
+
+			// boites 2D : la position plus ou moins la demi taille, qui grandit avec l'age
+			float s = sx_speed*p.lifetime;
+			p.x0 = p.pos.x - (sx+s)/2;
+			p.x1 = p.pos.x + (sx+s)/2;
+			p.y0 = p.pos.y - (sy+s)/2;
+			p.y1 = p.pos.y + (sy+s)/2;
+			vertices[id]   = new Vector3(p.x0, p.y0, p.pos.z);
+			vertices[id+1] = new Vector3(p.x0, p.y1, p.pos.z);
+			vertices[id+2] = new Vector3(p.x1, p.y0, p.pos.z);
+			vertices[id+3] = new Vector3(p.x1, p.y1, p.pos.z);
+
+			// image de la planche sp_col x sp_row selon l'age
+			int frame = Mathf.Min((int)(p.lifetime*df_dt), num_frames-1);
+			float du = 1.0f/sp_col;
+			float dv = 1.0f/sp_row;
+			float u0 = (frame % sp_col)*du;
+			float v0 = 1.0f - (frame / sp_col + 1)*dv;
+			uv[id]   = new Vector2(u0, v0);
+			uv[id+1] = new Vector2(u0, v0+dv);
+			uv[id+2] = new Vector2(u0+du, v0);
+			uv[id+3] = new Vector2(u0+du, v0+dv);
+
+			// couleur selon l'age : color00, color33, color66 puis color100
+			float t = 3*p.lifetime/duration;
+			Color c = t < 1 ? Color.Lerp(color00, color33, t) : t < 2 ? Color.Lerp(color33, color66, t-1) : Color.Lerp(color66, color100, t-2);
+			colors[id] = colors[id+1] = colors[id+2] = colors[id+3] = c;
 		}
+
+		mesh.vertices = vertices;
+		mesh.uv       = uv;
+		mesh.colors   = colors;
 
 
 		// Only frees slots at the head of the ring. A dead particle behind a live one stays

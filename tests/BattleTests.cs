@@ -51,6 +51,39 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void FlameThrowerFlamesBurnTheUnitInThemForMID05ThenGoBackToTheCache()
+	{
+		Battlefield.Build();
+		Base.Instance.m_Weapons[0] = Battlefield.FlameThrower();
+		MissionCounters.missions[0] = MissionCounters.create(MissionCode.MID05);	// flame-thrower kills
+		Unit unit = null;
+		Battlefield.Waves(Battlefield.AlienSoldier()).OnUnitSpawn += (sender, u) => unit = u;
+		Battlefield.Play();
+		Assert.True(Engine.RunUntil(() => unit != null, 300));
+
+		Input.mousePosition = new Vector3(720, 480, 0);
+		Input.SetMouseButton(0, true);
+		Engine.Frames(4);
+		Input.SetMouseButton(0, false);
+		UnityEngine.Object[] flames = UnityEngine.Object.FindObjectsOfType(typeof(Flame));
+		Flame first = (Flame)flames[0], second = (Flame)flames[1];
+		Vector3[] quads = GameObject.Find("FlamePool").GetComponent<MeshFilter>().mesh.vertices;
+		unit.transform.position = (quads[0] + quads[3]) / 2f;	// the first particle as drawn
+		Vector3 half = ((BoxCollider)first.collider).size / 2f, centre = first.transform.position;
+		Assert.True(half.x > 0f && half.y > 0f);
+		Assert.InRange(unit.transform.position.x, centre.x - half.x, centre.x + half.x);	// in the first flame's box
+		Assert.InRange(unit.transform.position.y, centre.y - half.y, centre.y + half.y);
+
+		Engine.Trigger(first.collider, unit.collider);
+		Assert.Equal(15, unit.Damageable.m_Health);
+		Engine.Trigger(second.collider, unit.collider);
+		Assert.Equal(0, unit.Damageable.m_Health);
+		Assert.Equal(1, MissionCounters.missions[0].counter);
+		Assert.True(Engine.RunUntil(() => !first.gameObject.active && !second.gameObject.active, 60));	// the particles die in a second
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void WaveSpawnsItsSquadAtTheSpawnerAndTheNextWaitsForTheDead()
 	{
 		Battlefield.Build();

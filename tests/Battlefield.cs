@@ -125,6 +125,19 @@ public static partial class Battlefield
 		return w;
 	}
 
+	/// <summary>A "flame-thrower" weapon prefab: a child "cannon" holding a FlameLauncher of 15-damage flames (trigger collider), and the "FlamePool" it emits into.</summary>
+	public static Weapon FlameThrower()
+	{
+		FlamePool pool = new GameObject("FlamePool").AddComponent<FlamePool>();
+		pool.m_Filter = pool.gameObject.AddComponent<MeshFilter>();
+		Flame flame = Engine.Prefab("flame").AddComponent<Flame>();
+		flame.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		flame.m_Damage = 15;
+		Weapon w = Engine.Prefab("flame-thrower").AddComponent<Weapon>();
+		Engine.Prefab("cannon", w.gameObject).AddComponent<FlameLauncher>().m_Munition = flame;
+		return w;
+	}
+
 	/// <summary>The ClickZone over the sky, x in [-6, 6], y in [1, 8].</summary>
 	public static ClickZone ClickZone()
 	{
