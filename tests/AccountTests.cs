@@ -9,7 +9,7 @@ public class AccountTests
 	[Fact]
 	public void SavedAccountLoadsBackEqual()
 	{
-		TestWorld.Fresh();
+		string folder = TestWorld.Fresh();
 		Account a = AccountManager.Load("42");
 		int fired = 0;
 		a.CoinsChanged += c => fired++; // a handler must not go into the file
@@ -22,6 +22,8 @@ public class AccountTests
 		a.m_achievements.m_counts["kills"] = 150;
 		a.m_achievements.m_unlocked.Add("100 kills");
 		Assert.True(AccountManager.Save(a));
+		// the file is encrypted: a marker's name is not in it as plain text
+		Assert.DoesNotContain("idAmmo05", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(folder + "/42.db")));
 
 		Account b = AccountManager.Load("42");
 		Assert.NotSame(a, b);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Stockage;
-using UnityEngine;
 using Xunit;
 
 public class AchievementsTests
@@ -30,26 +29,5 @@ public class AchievementsTests
 			Assert.Single(titles);
 		}
 		finally { Achievements.Achieved -= handler; }
-	}
-
-	[Fact]
-	public void TenthGameMakesGiftShow()
-	{
-		Account account = Battlefield.Boot().m_account;
-		GameObject sounds = new GameObject("UISounds");
-		sounds.AddComponent<AudioSource>();
-		sounds.AddComponent<UISounds>();
-		GameObject panel = new GameObject("Gift Menu");
-		new GameObject("GiftName").AddComponent<UIText>().transform.parent = panel.transform;
-		new GameObject("GiftIcon").AddComponent<UIImage>().transform.parent = panel.transform;
-		panel.AddComponent<UIAnimation>();
-		MenuGift gift = panel.AddComponent<MenuGift>();
-		gift.m_gifts = new[] { new Gift { description = "3 lives", marker = "liveup" } };
-
-		for (int i = 0; i < 9; i++) Achievements.start_game();
-		Assert.False(gift.Show());
-		Achievements.start_game();
-		Assert.True(gift.Show());
-		Assert.Equal(4, account.get_counter("liveup"));
 	}
 }

@@ -270,7 +270,7 @@ public static partial class Battlefield
 		UIText text = item as UIText;
 		if (text != null)
 		{
-			if (s_font == null) s_font = new BitmapFont { LineHeight = 16, TextureSize = new Vector2(64, 64), Chars = new BitmapChar[0], Kernings = new BitmapCharKerning[0], PageMaterial = new Material((Shader)null) };
+			if (s_font == null) s_font = new BitmapFont { m_lineHeight = 16, m_pageSize = new Vector2(64, 64), m_chars = new BitmapChar[0], m_material = new Material((Shader)null) };
 			text.m_font = s_font;
 		}
 		return item;

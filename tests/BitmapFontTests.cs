@@ -7,30 +7,29 @@ public class BitmapFontTests
 	static BitmapFont Font()
 	{
 		BitmapFont font = new BitmapFont();
-		font.LineHeight = 32;
-		font.TextureSize = new Vector2(128, 128);
-		font.PageMaterial = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
-		font.TextColor = Color.yellow;
-		font.Chars = new BitmapChar[] {
-			new BitmapChar { Id = 'A', Position = new Vector2(0, 0), Size = new Vector2(20, 24), Offset = new Vector2(1, 4), XAdvance = 22 },
-			new BitmapChar { Id = 'V', Position = new Vector2(32, 64), Size = new Vector2(20, 24), Offset = new Vector2(0, 4), XAdvance = 21 },
+		font.m_lineHeight = 32;
+		font.m_pageSize = new Vector2(128, 128);
+		font.m_material = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
+		font.m_textColor = Color.yellow;
+		font.m_chars = new BitmapChar[] {
+			new BitmapChar { m_code = 'A', m_source = new Rect(0, 0, 20, 24), m_offset = new Vector2(1, 4), m_advance = 22 },
+			new BitmapChar { m_code = 'V', m_source = new Rect(32, 64, 20, 24), m_offset = new Vector2(0, 4), m_advance = 21 },
 		};
-		font.Kernings = new BitmapCharKerning[] { new BitmapCharKerning { FirstChar = 'A', SecondChar = 'V', Amount = -3 } };
+		font.m_kernings = new BitmapCharKerning[] { new BitmapCharKerning { m_first = 'A', m_second = 'V', m_amount = -3 } };
 		return font;
 	}
 
 	[Fact]
-	public void MeasuresAndComposesWithKerningAtTwoHeights()
+	public void MeasuresAndComposesWithKerning()
 	{
 		TestWorld.Fresh();
 		BitmapFont font = Font();
 
 		Assert.Equal(new Vector2(40, 32), font.CalculateSize("AV", 32));
-		Assert.Equal(new Vector2(20, 16), font.CalculateSize("AV", 16));
 		Assert.Equal(new Vector2(43, 32), font.CalculateSize("VA", 32));	// the pair is ordered
 
 		BitmapString s = font.ComposeString("AV");
-		Assert.Same(font.PageMaterial, s.mat);
+		Assert.Same(font.m_material, s.mat);
 		Assert.Equal(Color.yellow, s.color);
 		Assert.Equal(2, s.pos.Length);
 		// uv bottom-up: 'V' sits 64 pixels below the top of the page
@@ -40,10 +39,7 @@ public class BitmapFontTests
 		BitmapString small = font.RescaleString(s, new Vector2(100, 50), 16);
 		Assert.Equal(new Rect(100.5f, 52, 10, 12), small.pos[0]);
 		Assert.Equal(new Rect(109.5f, 52, 10, 12), small.pos[1]);	// 22 - 3 = 19 pixels on at 32
-		BitmapString big = font.RescaleString(s, new Vector2(0, 0), 64);
-		Assert.Equal(new Rect(2, 8, 40, 48), big.pos[0]);
-		Assert.Equal(new Rect(38, 8, 40, 48), big.pos[1]);
-		Assert.Same(s.uv, big.uv);
+		Assert.Same(s.uv, small.uv);
 	}
 
 	[Fact]

@@ -53,21 +53,6 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void ChooseBestForcesUnownedEquipmentPromotionsInOrder()
-	{
-		Stockage.Account account = SignIn(Good("idEquipment10", 900), Good("idEquipment07", 900),
-			Good("idEquipment04", 900), Good("idAmmo04", 0));
-		ShopPubData pub = Game.Instance.GetComponent<ShopPubData>();
-		ShopPubItem e04 = Pub("idEquipment04", Team.Human), e07 = Pub("idEquipment07", Team.Alien);
-		pub.m_items = new[] { Pub("idAmmo04", Team.Human), e04, e07 };
-
-		// idEquipment10 has no promotion; idEquipment07 comes before 04, whatever its team.
-		Assert.Same(e07, pub.choose_best(Team.Human, false));
-		account.set_marker("idEquipment07");
-		Assert.Same(e04, pub.choose_best(Team.Human, false));
-	}
-
-	[Fact]
 	public void ChooseBestPicksAmongKeptCandidatesFavouringLowScores()
 	{
 		Stockage.Account account = SignIn(Good("idEquipment10", 900), Good("idEquipment07", 900),

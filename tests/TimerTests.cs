@@ -7,7 +7,6 @@ public class TimerTests
 	public void TeamClocksFollowSpeedFreezeAndPause()
 	{
 		TestWorld.Fresh();
-		Timer.init();
 		Timer.set_speed(Team.Alien, 2f);
 		Timer.set_freeze(Team.Human, true);
 		for (int i = 0; i < 100; i++) { Engine.Frame(); Timer.update(); }
@@ -22,6 +21,5 @@ public class TimerTests
 		Assert.Equal(0f, Time.timeScale);
 		Timer.Paused = false;
 		Timer.set_freeze(Team.Human, false);
-		Timer.init();
 	}
 }
