@@ -111,7 +111,9 @@ public class FlameLauncher : BulletLauncher
     void oneshoot(int first, int num)
     {
         // The particles emitted this frame make one flame munition, taken as BulletLauncher.Launch
-        // takes its munition.
+        // takes its munition; a frame that emitted none makes none.
+        if (num == 0)
+            return;
         Flame flame;
         bool a = Cache.Instance((Flame)m_Munition, out flame);
         flame.gameObject.layer = LayerMask.NameToLayer("munition " + Membership.Team.ToString().ToLowerInvariant());
