@@ -1,26 +1,30 @@
 using UnityEngine;
+using System.Xml.Serialization;
 
 /// <summary>
-/// A glyph of a bitmap font, measured in pixels of the font's page.
+/// A character of a bitmap font.
 /// </summary>
+
 [System.Serializable]
 public class BitmapChar
 {
-	public int m_code;				// the character drawn
-	public Rect m_source;			// its place on the page, y from the top
-	public Vector2 m_offset;		// where it is drawn from the pen, y down from the top of the line
-	public float m_advance;			// how far the pen moves on after it
+	public int Id;					// Unicode codepoint
+	public Vector2 Position;		// Position on the texture sheet
+	public Vector2 Size;			// Size on the texture sheet
+	public Vector2 Offset;			// rendering offset for the character
+	public int Page;				// Which texture page does it reside on?
+	public float XAdvance;			// character advance
 }
 
 /// <summary>
-/// Space added between two characters that follow each other (negative draws them closer).
+/// One kerning pair, applied when SecondChar directly follows FirstChar.
 /// </summary>
 [System.Serializable]
 public class BitmapCharKerning
 {
-	public int m_first;
-	public int m_second;
-	public float m_amount;
+	public int FirstChar;			// The 'previus' character
+	public int SecondChar;			// The 'current' character
+	public float Amount;			// Kerning amount applied between the chars
 }
 
 /// <summary>
@@ -40,7 +44,7 @@ public class BitmapFont : ScriptableObject
 
 	BitmapChar find_char(int c) {
 		foreach(BitmapChar bc in m_chars) {
-			if(bc.m_code == c) {return bc;}
+			if(bc.Id == c) {return bc;}
 		}
 		return null;
 	}
@@ -48,7 +52,7 @@ public class BitmapFont : ScriptableObject
 	float kerning(int first, int second) {
 		if(m_kernings == null) {return 0;}
 		foreach(BitmapCharKerning k in m_kernings) {
-			if(k.m_first == first && k.m_second == second) {return k.m_amount;}
+			if(k.FirstChar == first && k.SecondChar == second) {return k.Amount;}
 		}
 		return 0;
 	}
@@ -65,10 +69,10 @@ public class BitmapFont : ScriptableObject
 			BitmapChar bc = find_char(c);
 			if(bc == null) {continue;}
 			x += kerning(prev, c);
-			Rect src = bc.m_source;
-			pos.Add(new Rect((x + bc.m_offset.x) / m_lineHeight, bc.m_offset.y / m_lineHeight, src.width / m_lineHeight, src.height / m_lineHeight));
+			Rect src = new Rect(bc.Position.x, bc.Position.y, bc.Size.x, bc.Size.y);
+			pos.Add(new Rect((x + bc.Offset.x) / m_lineHeight, bc.Offset.y / m_lineHeight, src.width / m_lineHeight, src.height / m_lineHeight));
 			uv.Add(new Rect(src.x / m_pageSize.x, 1 - src.yMax / m_pageSize.y, src.width / m_pageSize.x, src.height / m_pageSize.y));
-			x += bc.m_advance;
+			x += bc.XAdvance;
 			prev = c;
 		}
 		BitmapString s = new BitmapString();
@@ -101,7 +105,7 @@ public class BitmapFont : ScriptableObject
 		foreach(char c in text ?? "") {
 			BitmapChar bc = find_char(c);
 			if(bc == null) {continue;}
-			x += kerning(prev, c) + bc.m_advance;
+			x += kerning(prev, c) + bc.XAdvance;
 			prev = c;
 		}
 		return new Vector2(x * height / m_lineHeight, height);

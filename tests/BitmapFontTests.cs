@@ -12,10 +12,10 @@ public class BitmapFontTests
 		font.m_material = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
 		font.m_textColor = Color.yellow;
 		font.m_chars = new BitmapChar[] {
-			new BitmapChar { m_code = 'A', m_source = new Rect(0, 0, 20, 24), m_offset = new Vector2(1, 4), m_advance = 22 },
-			new BitmapChar { m_code = 'V', m_source = new Rect(32, 64, 20, 24), m_offset = new Vector2(0, 4), m_advance = 21 },
+			new BitmapChar { Id = 'A', Position = new Vector2(0, 0), Size = new Vector2(20, 24), Offset = new Vector2(1, 4), XAdvance = 22 },
+			new BitmapChar { Id = 'V', Position = new Vector2(32, 64), Size = new Vector2(20, 24), Offset = new Vector2(0, 4), XAdvance = 21 },
 		};
-		font.m_kernings = new BitmapCharKerning[] { new BitmapCharKerning { m_first = 'A', m_second = 'V', m_amount = -3 } };
+		font.m_kernings = new BitmapCharKerning[] { new BitmapCharKerning { FirstChar = 'A', SecondChar = 'V', Amount = -3 } };
 		return font;
 	}
 

@@ -38,7 +38,7 @@ public static partial class UiKit
 		s_font.m_material = new Material(Shader.Find("Mobile/Particles/Alpha Blended"));
 		s_font.m_chars = new BitmapChar[95];
 		for (int i = 0; i < 95; i++)
-			s_font.m_chars[i] = new BitmapChar { m_code = 32 + i, m_source = new Rect(i % 32 * 8, i / 32 * 16, 8, 16), m_advance = 8 };
+			s_font.m_chars[i] = new BitmapChar { Id = 32 + i, Position = new Vector2(i % 32 * 8, i / 32 * 16), Size = new Vector2(8, 16), XAdvance = 8 };
 		return s_font;
 	}
 
