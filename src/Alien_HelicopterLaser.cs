@@ -150,12 +150,12 @@ public class Alien_HelicopterLaser : Unit
 
     private IEnumerator DieState()
     {
-        while (m_State == State.Die)
+        if (m_State == State.Die)
         {
             yield return null;
         }
 
-        // The unit is removed only after something else moves it out of Die.
+        // The unit is removed one frame after entering Die.
         Cache.Kill(this);
     }
 

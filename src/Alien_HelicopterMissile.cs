@@ -162,7 +162,7 @@ public class Alien_HelicopterMissile : Unit
 
     private IEnumerator DieState()
     {
-        while (m_State == State.Die)
+        if (m_State == State.Die)
         {
             yield return null;
         }

@@ -128,8 +128,8 @@ public class Alien_Jeep : Unit
         bool shot = false;
         while (m_State == State.Shoot)
         {
-            // One shot per loop of the animation, fired on exactly frame 5.
-            if (! shot && Sprite.CurrentFrame == 5)
+            // One shot per loop of the animation, fired on the first update at frame 5 or later.
+            if (! shot && Sprite.CurrentFrame >= 5)
             {
                 shot = true ;
                 Shoot();

@@ -113,6 +113,7 @@ public class Alien_Jetpack : Unit {
 
 	private IEnumerator ShootState() {
 		Sprite.SpriteSheet = Library.GetSpriteSheet("shoot-" + Membership.ColorString);
+		m_directionString = string.Empty;
 
 		bool shot = false;
 
@@ -135,6 +136,7 @@ public class Alien_Jetpack : Unit {
 
 	private IEnumerator IdleState() {
 		Sprite.SpriteSheet = Library.GetSpriteSheet("idle-" + Membership.ColorString);
+		m_directionString = string.Empty;
 
 		float IdleTime = UnityEngine.Random.Range(m_MinIdleTime, m_MaxIdleTime);
 
@@ -155,10 +157,10 @@ public class Alien_Jetpack : Unit {
 	}
 
 	/// <summary>
-	/// This waits for m_State to leave Die before returning the unit to the pool.
+	/// This waits one frame in Die before returning the unit to the pool.
 	/// </summary>
 	private IEnumerator DieState() {
-		while(m_State == State.Die) {
+		if(m_State == State.Die) {
 			yield return null;
 		}
 		Cache.Kill(this);

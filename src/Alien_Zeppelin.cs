@@ -131,7 +131,7 @@ public class Alien_Zeppelin : Unit {
  private System.Collections.IEnumerator DieState () {
     Drop () ;
     
-    while ( m_State == State.Die )
+    if ( m_State == State.Die )
       yield return null ;
 
     Destroy ( gameObject ) ;

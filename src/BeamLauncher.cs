@@ -47,12 +47,13 @@ public class BeamLauncher : BulletLauncher
         m_countdown = 0.1f;
         m_renderer.enabled = true;
         if (!m_collider.enabled) m_collider.enabled = true;
-        audio.Play();
+        if (!audio.isPlaying) audio.Play();
     }
 
     public override void Launch(Targettable targettable)
     {
-        Launch(targettable.transform.position);
+        // Without a target the beam keeps its length, as a munition keeps its target.
+        if (targettable != null) Launch(targettable.transform.position); else wakeup();
     }
 
     public override void Launch(Vector3 target)

@@ -84,8 +84,8 @@ public class BeamSizer : MonoBehaviour {
             triangles.Add(n + 1);
             triangles.Add(n + 2);
             triangles.Add(n + 2);
-            triangles.Add(n + 3);
             triangles.Add(n + 1);
+            triangles.Add(n + 3);
         }
         int n2 = vertices.Count;
         // Needs at least one segment, which the curve always provides since it holds at least two

@@ -20,8 +20,6 @@ public class FlameLauncher : BulletLauncher
 
     void Update()
     {
-        // Heals the base by one point every frame while this launcher is active.
-        Base.Instance.Damageable.Heal(1);
         if (m_countdown > 0f)
         {
             // Countdown uses team time, but particle emission below uses team-less time.
@@ -67,6 +65,8 @@ public class FlameLauncher : BulletLauncher
                     }
                     m_SpriteTimeTrack -= interval;
                 }
+                // Heals the base by one point per particle emitted, so only while this launcher fires.
+                Base.Instance.Damageable.Heal(count);
                 oneshoot(first, count);
             }
         }

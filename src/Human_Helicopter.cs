@@ -142,7 +142,7 @@ public class Human_Helicopter : Unit {
   }
 
   private System.Collections.IEnumerator DieState () {
-    while ( m_State == State.Die )
+    if ( m_State == State.Die )
       yield return null ;
 
     Cache.Kill <Human_Helicopter> ( this ) ;

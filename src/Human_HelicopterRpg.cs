@@ -129,7 +129,7 @@ public class Human_HelicopterRpg : Unit {
   }
 
   private System.Collections.IEnumerator DieState () {
-    while ( m_State == State.Die )
+    if ( m_State == State.Die )
       yield return null ;
 
     Cache.Kill <Human_HelicopterRpg> ( this ) ;

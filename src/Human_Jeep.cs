@@ -90,7 +90,7 @@ public class Human_Jeep : Unit {
     bool shot = false;
     while ( m_State == State.Shoot ) {
       // The time offset help to tune the shoot frame
-      if ( !shot  && Sprite.CurrentFrame == 1 ) {
+      if ( !shot  && Sprite.CurrentFrame >= 1 ) {
         shot = true;
         Shoot();
       }

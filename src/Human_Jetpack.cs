@@ -139,6 +139,7 @@ public class Human_Jetpack : Unit
 	private IEnumerator ShootState()
 	{
 		base.Sprite.SpriteSheet = Library.GetSpriteSheet("shoot-" + Membership.ColorString);
+		m_directionString = string.Empty;
 		bool shot = false;
 		while (m_State == State.Shoot)
 		{
@@ -161,6 +162,7 @@ public class Human_Jetpack : Unit
 	private IEnumerator IdleState()
 	{
 		base.Sprite.SpriteSheet = Library.GetSpriteSheet("idle-" + Membership.ColorString);
+		m_directionString = string.Empty;
 		float idleTime = Random.Range(m_MinIdleTime, m_MaxIdleTime);
 		while (m_State == State.Idle)
 		{
@@ -183,7 +185,7 @@ public class Human_Jetpack : Unit
 
 	private IEnumerator DieState()
 	{
-		while (m_State == State.Die)
+		if (m_State == State.Die)
 		{
 			yield return null;
 		}

@@ -149,7 +149,7 @@ public class Human_Zeppelin : Unit
 	{
 		Drop();
 		
-		while (m_State == State.Die)
+		if (m_State == State.Die)
 		{
 			yield return null;
 		}

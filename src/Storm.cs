@@ -58,12 +58,14 @@ public class Storm : MonoBehaviour {
     private static void set_enabled ( int i, bool benabled ) {
         // One bit per storm id, so at most 31 storms fit in the int mask.
         int n = 1 << i;
+        int was = s_activeStorms;
         if ( benabled ) 
             s_activeStorms |=  n;
         else                      
             s_activeStorms &= ~n;
 
-        if ( s_activeStorms == 0 && StormEnded != null ) StormEnded();
+        // Raised only when this call clears the last active bit.
+        if ( was != 0 && s_activeStorms == 0 && StormEnded != null ) StormEnded();
     }
 
     private void OnEnable() {
@@ -97,10 +99,11 @@ public class Storm : MonoBehaviour {
 
 	private void Start () {
 
-        // The id is this storm's index at registration; it is cleared on destroy, while later ids
-        // keep their values.
+        // The id is the lowest one no registered storm holds; it is cleared on destroy, while
+        // other ids keep their values.
         if (m_idstorm == -1) {
-            m_idstorm = s_storms.Count;
+            m_idstorm = 0;
+            while ( s_storms.Exists ( s => s.m_idstorm == m_idstorm ) ) m_idstorm++;
             s_storms.Add(this);
             Debug.Log ( name + " id=" + m_idstorm.ToString() );
         }

@@ -225,9 +225,9 @@ public class Unit : MonoBehaviour
 
         if(f_soleslow)
         {
-            // The slow runs down on fixedDeltaTime, not on the team clock, because that clock
+            // The slow runs down on Time.deltaTime, not on the team clock, because that clock
             // reads zero while slowed.
-            m_slowcountdown -= Time.fixedDeltaTime;
+            m_slowcountdown -= Time.deltaTime;
             if(m_slowcountdown <= 0)
             {
                 m_slowcountdown = 0.0f;

@@ -60,6 +60,9 @@ public class BattleTests : IDisposable
 		Battlefield.Waves(Battlefield.AlienSoldier()).OnUnitSpawn += (sender, u) => unit = u;
 		Battlefield.Play();
 		Assert.True(Engine.RunUntil(() => unit != null, 300));
+		Base.Instance.Damageable.Hit(100, UnitColor.None);
+		Engine.Frames(10);
+		Assert.Equal(300, Base.Instance.Damageable.m_Health);	// the launcher at rest heals nothing
 
 		Input.mousePosition = new Vector3(720, 480, 0);
 		Input.SetMouseButton(0, true);

@@ -34,9 +34,13 @@ public class ItemsTests : System.IDisposable
 	public void StormSweepsAcrossStandsAndSleepsThenItsButtonWaitsItsCooldown()
 	{
 		Battle("idEquipment07");
+		int ended = 0;
+		Storm.StormEndHandler count = () => ended++;
+		Storm.StormEnded += count;
 		Storm storm = Battlefield.Storm(-5f, 0f, 1f);
 		Engine.Frame();	// Start: the storm waits, disabled
 		Assert.False(storm.enabled);
+		Assert.Equal(0, ended);	// no storm has run, none has ended
 
 		UiKit.Click(Case("Orage"));
 		Assert.True(storm.enabled);
@@ -54,6 +58,8 @@ public class ItemsTests : System.IDisposable
 		Assert.True(flashed);
 		Assert.InRange(still, 28, 32);	// one second standing
 		Assert.True(last > 10.5f);	// gone to the other side
+		Storm.StormEnded -= count;
+		Assert.Equal(1, ended);
 		Assert.InRange(Cooldown("Orage"), 34.9f, 35.1f);
 		Assert.Empty(Engine.Exceptions);
 	}

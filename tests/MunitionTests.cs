@@ -126,6 +126,50 @@ public class MunitionTests
 		Assert.True(unit.DeltaTime > 0f);
 		Engine.Trigger(Fire(Launcher(MunitionCategory.Slowing, UnitColor.Green, 1), unit).collider, unit.collider);
 		Assert.Equal(0f, unit.DeltaTime);
+		float start = Time.time;	// the bullet's slow lasts its second of game time
+		Assert.True(Engine.RunUntil(() => unit.DeltaTime > 0f, 100));
+		Assert.InRange(Time.time - start, 0.95f, 1.05f);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	/// <summary>A beam launcher: a "beam" sheet, a sound, and a child beam (mesh, renderer, box collider, sprite, BeamSizer).</summary>
+	static BeamLauncher Beam()
+	{
+		GameObject go = new GameObject("beam launcher");
+		go.AddComponent<SpriteLibrary>().m_SpriteSheets = Battlefield.Sheets(1, "beam");
+		go.AddComponent<AudioSource>();
+		BeamLauncher launcher = go.AddComponent<BeamLauncher>();
+		GameObject beam = new GameObject("beam");
+		beam.transform.parent = go.transform;
+		beam.AddComponent<MeshFilter>();
+		beam.AddComponent<MeshRenderer>();
+		beam.AddComponent<BoxCollider>();
+		beam.AddComponent<Sprite>();
+		beam.AddComponent<BeamSizer>();
+		return launcher;
+	}
+
+	[Fact]
+	public void BeamFiredAgainKeepsItsSoundGoingWithoutATargetKeepsItsLengthAndFacesTheCamera()
+	{
+		World();
+		BeamLauncher launcher = Beam();
+		BeamSizer beam = launcher.GetComponentInChildren<BeamSizer>();
+		Engine.Frame();
+		launcher.Launch(new Vector3(2.5f, 0f, 0f));
+		launcher.audio.time = 0.05f;	// the clip plays on
+		launcher.Launch(new Vector3(2.5f, 0f, 0f));
+		Assert.Equal(0.05f, launcher.audio.time);
+		launcher.Launch();	// no target
+		Assert.Equal(2.5f, beam.Length);
+		Assert.True(beam.renderer.enabled);
+		// Every triangle winds the same way (clockwise as the camera sees it), so none is culled.
+		Mesh mesh = beam.GetComponent<MeshFilter>().mesh;
+		for (int i = 0; i < mesh.triangles.Length; i += 3)
+		{
+			Vector3 a = mesh.vertices[mesh.triangles[i]], b = mesh.vertices[mesh.triangles[i + 1]], c = mesh.vertices[mesh.triangles[i + 2]];
+			Assert.True(Vector3.Cross(b - a, c - a).z < 0f);
+		}
 		Assert.Empty(Engine.Exceptions);
 	}
 

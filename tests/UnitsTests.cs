@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -70,6 +71,58 @@ public class UnitsTests : IDisposable
 		}
 		else if (job == "drops") Assert.IsType<Human_Paratrooper>(dropped[0]);
 		else Assert.IsType<Bonus>(m);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	/// <summary>The prefab of a unit class (Alien_Jetpack's builder included) spawned by the battle; the first one spawned.</summary>
+	static Unit Spawned(Type type)
+	{
+		Battlefield.Build();
+		Unit prefab = type == typeof(Alien_Jetpack) ? Battlefield.AlienJetpack() : Battlefield.UnitPrefabs[type]();
+		Unit unit = null;
+		if (type.Name.EndsWith("_Zeppelin")) Battlefield.Zeppelins(prefab);
+		else Battlefield.Waves(prefab).OnUnitSpawn += (sender, u) => { if (unit == null) unit = u; };
+		Battlefield.Play();
+		Assert.True(Engine.RunUntil(() => (unit = unit ?? UnityEngine.Object.FindObjectOfType(type) as Unit) != null, 300));
+		Engine.Frame();	// its Start has run
+		return unit;
+	}
+
+	static string State(Unit unit) { return unit.GetType().GetField("m_State").GetValue(unit).ToString(); }
+
+	/// <summary>A unit whose state is set to Die leaves the scene: back to the cache, or destroyed for a zeppelin.</summary>
+	[Theory]
+	[InlineData(typeof(Alien_Jetpack))]
+	[InlineData(typeof(Human_Jetpack))]
+	[InlineData(typeof(Human_HelicopterRpg))]
+	[InlineData(typeof(Human_Helicopter))]
+	[InlineData(typeof(Alien_HelicopterMissile))]
+	[InlineData(typeof(Alien_HelicopterLaser))]
+	[InlineData(typeof(Alien_Zeppelin))]
+	[InlineData(typeof(Human_Zeppelin))]
+	public void UnitSetToDieLeavesTheScene(Type type)
+	{
+		Unit unit = Spawned(type);
+		FieldInfo state = type.GetField("m_State");
+		state.SetValue(unit, Enum.Parse(state.FieldType, "Die"));
+		Assert.True(Engine.RunUntil(() => !unit || !unit.gameObject.active, 30));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	/// <summary>A jetpack that shot moves on with its move sheet, even heading the way its sheet last pointed (up: its
+	/// last hop's end, where it shoots, is no offset).</summary>
+	[Theory]
+	[InlineData(typeof(Alien_Jetpack))]
+	[InlineData(typeof(Human_Jetpack))]
+	public void JetpackMovingUpAfterShootingShowsItsMoveSheet(Type type)
+	{
+		Unit unit = Spawned(type);
+		Assert.True(Engine.RunUntil(() => State(unit) == "Shoot", 1000));
+		Vector3 p = unit.transform.position;
+		type.GetField("m_TargetZone").SetValue(unit, new Rect(p.x, p.y + 1f, 0f, 0f));	// the next move goes up
+		Assert.True(Engine.RunUntil(() => State(unit) == "Move", 300));
+		Engine.Frame();	// the move state's first update
+		Assert.Equal("up-" + unit.Membership.ColorString, unit.Sprite.SpriteSheet.m_Name);
 		Assert.Empty(Engine.Exceptions);
 	}
 

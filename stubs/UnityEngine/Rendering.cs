@@ -143,7 +143,8 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop, mute;
 		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
+		public float time;	// play position; Play starts the clip over
+		public void Play() { isPlaying = true; time = 0f; }
 		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
