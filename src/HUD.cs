@@ -181,7 +181,7 @@ public class HUD : MonoBehaviour
 	/// <summary>
 	/// Picks each button's cooldown from the best owned equipment tier, checking the highest tier
 	/// first. With no tier owned, activations drop to 0 so the button stays disabled. Called again
-	/// when the account changes indirectly through bindings only.
+	/// when the account changes.
 	/// </summary>
 	public void update_cooldowns()
 	{
@@ -373,6 +373,7 @@ public class HUD : MonoBehaviour
 	
 	void HandleAccountChanged (Stockage.Account account)
 	{
+		update_cooldowns();
 		update_items();
 		ApplySide();
 	}

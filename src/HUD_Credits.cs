@@ -14,7 +14,7 @@ public class HUD_Credits : MonoBehaviour {
 	}
 	
 	private void CreditsChangeHandler(Score score, int numCredits) {
-		// With the "#,#" format, 0 gives an empty string, which is why Start writes "0" itself.
-		m_UIText.m_text = string.Format("{0:#,#}", numCredits);
+		// The zero section makes 0 print as "0"; "#,#" alone would print an empty string.
+		m_UIText.m_text = string.Format("{0:#,#;0;0}", numCredits);
 	}
 }

@@ -11,10 +11,10 @@ public class HUD_Score : MonoBehaviour {
 	void Start() {
 		Score.Instance.OnPointsChange += PointsChangeHandler;
 		// Shows the current points right away instead of waiting for the first change.
-		m_UIText.m_text = string.Format("{0:#,#}", Score.Instance.NumPoints);
+		m_UIText.m_text = string.Format("{0:#,#;0;0}", Score.Instance.NumPoints);
 	}
 	
 	private void PointsChangeHandler(Score score, int numPoints) {
-		m_UIText.m_text = string.Format("{0:#,#}", numPoints);
+		m_UIText.m_text = string.Format("{0:#,#;0;0}", numPoints);
 	}
 }

@@ -119,6 +119,7 @@ public class MenuBaseDestroyed : MonoBehaviour
 											{ // go to ingame
 												ClickZone.Instance.enabled = true;
 												UI.GoPage("HUD ingame");
+												WaveManager.Instance.KillAll();
 											}
 											break;
 										case MenuStoreL.BuyResultCode.no_cash:

@@ -115,7 +115,7 @@ public class MenuGameover : MonoBehaviour
 				if (mission != null) {
 					mission_filler (i + 1, mission.stars, mission.description, mission.icon, false);
 				} else if (mission_completed != null) {
-					mission_filler (i + 1, mission_completed.stars, mission_completed.description, mission_completed.icon, false);
+					mission_filler (i + 1, mission_completed.stars, mission_completed.description, mission_completed.icon, true);
 				} else {
 					mission_filler (i + 1, 0, string.Empty, null, false);
 				}
@@ -162,8 +162,8 @@ public class MenuGameover : MonoBehaviour
 		} else {
 			mdesc0.m_text = string.Empty;
 		}
-		// The second text is shown only when the first part is non-empty.
-		if (descs != null && descs.Length > 1 && !string.IsNullOrEmpty (descs [0])) {
+		// The second text is shown only when the second part is non-empty.
+		if (descs != null && descs.Length > 1 && !string.IsNullOrEmpty (descs [1])) {
 			mdesc1.m_text = descs [1];
 		} else {
 			mdesc1.m_text = string.Empty;
@@ -309,9 +309,11 @@ public class MenuGameover : MonoBehaviour
 			Game.Instance.load (Application.loadedLevelName);
 			break;
 		case State.die_to_home:
-			Cache.ForgetAll ();
-			Score.Instance.Reset ();
-            SocialCandy.Instance.advert_full("gameover->menu", () => Application.LoadLevel("Menu_en"));
+			if ( f_enter) {
+				Cache.ForgetAll ();
+				Score.Instance.Reset ();
+				SocialCandy.Instance.advert_full("gameover->menu", () => Application.LoadLevel("Menu_en"));
+			}
 			break;
 
 

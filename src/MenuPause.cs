@@ -58,9 +58,8 @@ public class MenuPause : MonoBehaviour {
         } else {
             desc0.m_text = string.Empty;
         }
-        // This tests parts[0], not parts[1], so the second line is cleared whenever the first part
-        // is empty.
-        if(parts != null && parts.Length > 1 && !string.IsNullOrEmpty(parts[0])) {
+        // The second line is cleared when the second part is empty.
+        if(parts != null && parts.Length > 1 && !string.IsNullOrEmpty(parts[1])) {
             desc1.m_text = parts[1];
         } else {
             desc1.m_text = string.Empty;

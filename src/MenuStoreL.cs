@@ -181,8 +181,8 @@ public class MenuStoreL : MonoBehaviour {
             name_to_goodtable.Add(g.productcode,g);
             goodArray.Add(g);
 
-            // Required products that can't be equipped are dropped from the list. Looking them up
-            // in the table throws if such a product is not in this same category and shown.
+            // Required products that can't be equipped are dropped from the list when they are in
+            // this same category and shown.
             foreach (string house in g.requiredProducts) {
                 if (!can_equip(house))
                     removing.Add (house);
@@ -190,7 +190,8 @@ public class MenuStoreL : MonoBehaviour {
         }
 
         foreach (string house in removing)
-            goodArray.Remove(name_to_goodtable[house]);
+            if (name_to_goodtable.ContainsKey(house))
+                goodArray.Remove(name_to_goodtable[house]);
         
         float pos = 0;
         int sortId = 0;
@@ -408,8 +409,8 @@ public class MenuStoreL : MonoBehaviour {
 
                         MenuStoreL.set_purchased(good);
 
-                        feedback(BuyResultCode.ok);
                         apply_good(good);
+                        feedback(BuyResultCode.ok);
                     }
                     else {
                         UISounds.Instance.play( UISounds.Snd.fail );

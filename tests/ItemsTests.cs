@@ -121,6 +121,20 @@ public class ItemsTests : System.IDisposable
 	}
 
 	[Fact]
+	public void UserSwitchedInBattleGetsTheItemsOfItsOwnEquipment()
+	{
+		Battle();
+		Assert.False(Case("Stop").m_clickable);
+		Stockage.Account other = Stockage.AccountManager.Load("2");
+		other.set_marker("idEquipment04");
+		Assert.True(Stockage.AccountManager.Save(other));
+
+		SocialCandy.Instance.switch_user(2, "2");
+		Engine.Frame();
+		Assert.True(Case("Stop").m_clickable);
+	}
+
+	[Fact]
 	public void AccountBackgroundKeySelectsItsTexture()
 	{
 		Game game = Battlefield.Boot();

@@ -113,6 +113,24 @@ public class MenuBattleTests : System.IDisposable
 	}
 
 	[Fact]
+	public void RevivalBoughtRespawnsBaseAndClearsTheEnemiesAsTheFreeOneDoes()
+	{
+		MenuBaseDestroyed menu = KillBase(a => { a.set_counter("liveup", 0); a.Coins = 500; });
+		Game.Instance.m_catalogue = new Catalogue.Catalogue { goods = new[] { new Catalogue.Good { productcode = "idEquipment00",
+			name = "revival", consommable = true, markerName = "liveup", price = 100, requiredProducts = new string[0] } } };
+		Unit soldier = (Unit)Object.Instantiate(Battlefield.AlienSoldier());
+		WaveManager.Instance.Register(soldier);
+
+		UiKit.Click(Sub(menu, "revival buy"));
+		UiKit.Click(UI.SubItem<UIBaseItem>(UIDialog.Instance, "button left"));
+
+		Assert.Equal(400u, Game.Instance.m_account.Coins);
+		Assert.False(Base.Instance.Damageable.Dead);
+		Assert.True(UI.Page("HUD ingame").Visible);
+		Assert.True(soldier.Damageable.Dead);
+	}
+
+	[Fact]
 	public void CountdownOutWithoutLiveupPaysDoubledCreditsAndShowsDebrief()
 	{
 		MenuBaseDestroyed menu = KillBase(a => { a.set_counter("liveup", 0); a.set_marker("idGetCoins00"); Score.Instance.AddCredits(150); });
@@ -142,6 +160,20 @@ public class MenuBattleTests : System.IDisposable
 		Engine.RunUntil(() => Engine.LoadedLevels.Count > 1, 10);
 
 		Assert.Equal(new[] { "Battlefield Human", "Battlefield Human" }, Engine.LoadedLevels.ToArray());
+	}
+
+	[Fact]
+	public void GameoverMarksTheCompletedMissionLine()
+	{
+		Game game = UiKit.MenuGame();
+		MenuGameover menu = UiKit.Gameover();
+		MissionCounters.missions[0].f_completed = true;
+		Engine.Frame();
+		Assert.NotNull(game.GetComponent<Grades>().Completions[0]);
+
+		UI.GoPage("GameOver Menu");
+		Assert.True(UI.SubItem<UIBaseItem>(Sub(menu, "LigneMission01"), "mark").enabled);
+		Assert.False(UI.SubItem<UIBaseItem>(Sub(menu, "LigneMission02"), "mark").enabled);
 	}
 
 	/// <summary>The battle on its HUD, then its "PauseHUD" pressed: the pause page shows over it.</summary>

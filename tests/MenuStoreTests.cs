@@ -19,7 +19,7 @@ public class MenuStoreTests
 		Good late = UiKit.ShopGood("idEquipment10", Category.Equipment, 1200);
 		late.min_app_version = 2;
 		Game game = UiKit.MenuGame(UiKit.ShopGood("idAmmo04", Category.Ammo, 300), UiKit.ShopGood("idEquipment04", Category.Equipment, 500),
-			UiKit.ShopGood("idEquipment07", Category.Equipment, 800, "idEquipment04"), late);
+			UiKit.ShopGood("idEquipment07", Category.Equipment, 800, "idEquipment04"), late, UiKit.ShopGood("idAmmo05", Category.Ammo, 400, "idEquipment04"));
 		MenuStoreL store = UiKit.Barracks();
 		Engine.Frame();
 
@@ -35,6 +35,10 @@ public class MenuStoreTests
 		Assert.True(UI.Page("Barracks Menu").Visible);
 		UiKit.Click("Box4");
 		Assert.Equal(new[] { "idEquipment07" }, Listed(store));
+		// A good whose required product is in another category lists with the others.
+		UiKit.Click("backButtonStoreL");
+		UiKit.Click("Box1");
+		Assert.Equal(new[] { "idAmmo04", "idAmmo05" }, Listed(store));
 		Assert.Empty(Engine.Exceptions);
 	}
 

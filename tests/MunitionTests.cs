@@ -110,6 +110,24 @@ public class MunitionTests
 	}
 
 	[Fact]
+	public void ScoreAndCreditsLabelsShowZero()
+	{
+		World();
+		Transform hud = new GameObject("HUD ingame").transform;
+		UIText points = Battlefield.Ui<UIText>("Score", hud);
+		points.gameObject.AddComponent<HUD_Score>();
+		UIText credits = Battlefield.Ui<UIText>("Credits", hud);
+		credits.gameObject.AddComponent<HUD_Credits>();
+		Engine.Frame();
+		Assert.Equal("0", points.m_text);
+
+		Score.Instance.AddCredits(1500);
+		Assert.Equal("1,500", credits.m_text);
+		Score.Instance.RemoveCredits(1500);	// all spent
+		Assert.Equal("0", credits.m_text);
+	}
+
+	[Fact]
 	public void RepulsivBulletPushesTheUnitBackAndSlowingBulletStopsItsClock()
 	{
 		World();
