@@ -48,7 +48,7 @@ public class AutoBundleLoader : MonoBehaviour
                 if ( bundle != bundlePath )
                 {
                     if (bundlePath != null) {
-                        LoadObjects(bundlePath, objNames.ToArray());
+                        StartCoroutine(LoadObjects(bundlePath, objNames.ToArray()));
                     }
 
                     bundlePath = bundle;
@@ -57,8 +57,10 @@ public class AutoBundleLoader : MonoBehaviour
 
                 objNames.Add(objName);
             }
+        }
+        if (bundlePath != null) {
             Debug.Log("Trying to load " + objNames.ToArray() + " in " + bundlePath + "(" + ProjectPath + "/" + m_Path + "/" + Encode(bundlePath) + ".bundle)");
-            LoadObjects(bundlePath, objNames.ToArray());
+            StartCoroutine(LoadObjects(bundlePath, objNames.ToArray()));
         }
     }
 
@@ -68,7 +70,7 @@ public class AutoBundleLoader : MonoBehaviour
     internal IEnumerator LoadObjects(string bundleName, string[] objNames)
     {
         //Starts a download of the bundle
-        WWW bundle = new WWW(Encode(bundleName));
+        WWW bundle = new WWW("file://" + ProjectPath + "/" + m_Path + "/" + Encode(bundleName) + ".bundle");
 
         //Wait for download to complete
         yield return bundle;
@@ -82,6 +84,7 @@ public class AutoBundleLoader : MonoBehaviour
                
             }
         }
+        bundle.assetBundle.Unload(false);
         bundle.Dispose();
     }
 

@@ -295,6 +295,8 @@ public class Grades : MonoBehaviour
             MissionCounters.missions[i] = MissionCounters.create(mc);
             if (MissionCounters.missions[i] != null) MissionCounters.missions[i].counter = mi;
         }
+        // Lines past the saved ones were empty when saved.
+        for (int i = data.m_missions.Length; i < 3; i++) { m_lines[i] = null; MissionCounters.missions[i] = null; }
     }
 
     public void save()

@@ -111,6 +111,7 @@ public class MenuBriefing : MonoBehaviour {
             switch ( item.name ) {
             case "NextGradeFinPartie":
                 UI.GoPage( "HUD ingame" );
+                WaveManager.Instance.Resume( 2 );
                 return;
             }
         }

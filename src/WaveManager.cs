@@ -146,7 +146,7 @@ public class WaveManager : MonoBehaviour {
 	
 	public void AddUnit(Unit unit) {
 		// Verifie que le unit n'est pas la.
-		foreach (wave.UnitSlot us in m_UnitSlots) {
+		foreach (wave.UnitSlot us in UnitSlots) {
 			// Only one slot per unit type is allowed; a second unit of the same type is ignored.
 			if (us.Unit.GetType() == unit.GetType()) {
 				return;
@@ -457,8 +457,8 @@ public class WaveManager : MonoBehaviour {
 
 	public bool IsPause {
 		get {
-			// True when no cause bit is set, which means the manager is running, not paused.
-			return (m_PauseMask == 0);
+			// True while any cause bit is set.
+			return (m_PauseMask != 0);
 		}
 	}
 
@@ -485,6 +485,7 @@ public class WaveManager : MonoBehaviour {
 	
 	public void Stop() {
 		m_IsPlaying = false;
+		StopAllCoroutines();
 		m_Timeline = null;
 	}
 	

@@ -116,6 +116,46 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void StopThenPlayRunsASingleTimeline()
+	{
+		Battlefield.Build();
+		WaveManager wm = Battlefield.Waves(Battlefield.AlienSoldier());
+		List<Unit> units = new List<Unit>();
+		wm.OnUnitSpawn += (sender, u) => units.Add(u);
+		Battlefield.Play();
+		Assert.True(Engine.RunUntil(() => units.Count == 1, 300));
+
+		wm.Stop();
+		wm.Play();
+		Assert.True(Engine.RunUntil(() => units.Count == 2, 300));	// the new timeline's first wave
+		foreach (Unit u in units) u.Damageable.Kill();
+		Engine.Frames(300);
+		Assert.Equal(3, units.Count);	// one next wave, not one per timeline
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SquadSortPutsEntriesWithNoSlotFirstThenOrdersByDelay()
+	{
+		TestWorld.Fresh();
+		WaveManager wm = Battlefield.Waves(Battlefield.AlienSoldier());
+		wave.Squad squad = wm.Squads[0];
+		string id = squad.GetEntry(0).m_UnitId;
+		for (int i = 0; i < 24; i++)	// two entries in three name a slot since removed
+		{
+			wave.UnitEntry e = squad.AddEntry();
+			e.m_UnitId = i % 3 == 0 ? id : "removed";
+			e.m_Delay = (i * 5) % 7;
+		}
+		squad.SortUnits(wm);
+		for (int i = 1; i < squad.NumEntries; i++)
+		{
+			wave.UnitEntry a = squad.GetEntry(i - 1), b = squad.GetEntry(i);
+			Assert.True(a.m_UnitId == "removed" || (b.m_UnitId == id && a.m_Delay <= b.m_Delay));
+		}
+	}
+
+	[Fact]
 	public void SoldierAndJetpackRunTheirStatesToShootingTheBase()
 	{
 		ShootsTheBase(Battlefield.AlienSoldier, u => ((Alien_Soldier)u).m_State == Alien_Soldier.State.Shoot);

@@ -40,6 +40,7 @@ public static partial class Battlefield
 	{
 		Engine.Frame();
 		UI.GoPage("HUD ingame");
+		if (WaveManager.Instance != null) WaveManager.Instance.Resume(2);
 	}
 
 	/// <summary>Leaves the battle as a level change does (call it as a test ends): OnDestroy unhooks the HUD from the static Score and Storm; the static clock its on_disable paused runs again.</summary>

@@ -58,6 +58,35 @@ public class GradesTests : System.IDisposable
 	}
 
 	[Fact]
+	public void ProgressSavedWithAnEmptyLineLoadsWithThatLineEmpty()
+	{
+		Game game = Battlefield.Boot();
+		Grades grades = game.GetComponent<Grades>();
+		game.m_account.m_grade = new Grades.GradeSaveData {
+			m_missions = new[] { MissionCode.MIF04 }, m_states = new[] { 4 }, m_pool = new[] { MissionCode.MIF01 } };
+		grades.init();	// as a sign-in does, then load
+		grades.load();
+		Assert.Equal(MissionCode.MIF04, grades.Missions[0].code);
+		Assert.Equal(4, MissionCounters.missions[0].counter);
+		Assert.Equal(new Mission[] { grades.Missions[0], null, null }, grades.Missions);
+		Assert.Equal(new[] { MissionCounters.missions[0], null, null }, MissionCounters.missions);
+	}
+
+	[Fact]
+	public void FourBattlesInARowOnTheHumanSideCompleteMIF07()
+	{
+		Missions.MissionCounter streak = MissionCounters.create(MissionCode.MIF07);
+		for (int i = 1; i <= 4; i++)
+		{
+			Battlefield.Build();	// the player's base is human
+			MissionCounters.missions[0] = streak;
+			Engine.Frame();	// the base's Start begins the battle
+			Assert.Equal(i == 4, streak.f_completed);
+			Battlefield.Leave();
+		}
+	}
+
+	[Fact]
 	public void StarsGiveRanksAtThresholdsAndEachRankChangePaysOneBonus()
 	{
 		// FirstScene: 3 stars a rank below rank 10, then 4; a 100-coin bonus below rank 10, then 200.

@@ -30,10 +30,12 @@ public class MenuBattleTests : System.IDisposable
 		Assert.False(UI.SubItem<UIImage>(briefing, "star03").Visible);
 		Assert.Equal("1", UI.SubItem<UIText>(briefing, "grade value").m_text);
 		Assert.True(Timer.Paused);
+		Assert.True(WaveManager.Instance.IsPause);
 
 		UiKit.Click(Sub(briefing, "NextGradeFinPartie"));
 		Assert.True(UI.Page("HUD ingame").Visible);
 		Assert.False(Timer.Paused);
+		Assert.False(WaveManager.Instance.IsPause);	// no cause is left: the waves run
 	}
 
 	[Fact]

@@ -162,4 +162,13 @@ public class SpriteTests
 		sprite.transform.position = new Vector3(8.1f, 0f, 0f);
 		Assert.False(sprite.IsOnScreen);
 	}
+
+	[Fact]
+	public void BundleLoaderPassesOverAPathThatNamesNoBundle()
+	{
+		Fresh();
+		AutoBundleLoader loader = new GameObject("loader").AddComponent<AutoBundleLoader>();
+		loader.LoadObject("star");	// no '/': no bundle to load
+		Assert.Empty(Engine.Exceptions);
+	}
 }

@@ -123,9 +123,9 @@ namespace Missions
 		/// </summary>
 		public override void on_battle_begin(Team myteam)
 		{
-			// Counts consecutive games as Alien, and any other team resets the streak. The
+			// Counts consecutive games as Human, and any other team resets the streak. The
 			// condition counter > 3 completes on the 4th game in a row.
-			if (myteam == Team.Alien) counter ++;
+			if (myteam == Team.Human) counter ++;
 			else counter = 0;
 			// Re-evaluated every battle, so this mission can also revert to not completed.
 			f_completed = (counter > 3);

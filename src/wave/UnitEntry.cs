@@ -40,9 +40,8 @@ namespace wave
 			UnitSlot rightSlot = m_WaveManager.GetUnitSlot((y as UnitEntry).m_UnitId);
 			if (leftSlot==null)
 			{
-				// If both sides lack a slot this still returns -1, so the order among them is not
-				// consistent.
-				return -1;
+				// Entries that both lack a slot are equal.
+				return rightSlot==null ? 0 : -1;
 			}
 			if (rightSlot==null)
 			{
@@ -53,7 +52,7 @@ namespace wave
 			Unit rightUnit = rightSlot.m_Unit;
 			if (leftUnit==null)
 			{
-				return -1;
+				return rightUnit==null ? 0 : -1;
 			}
 			if (rightUnit==null)
 			{

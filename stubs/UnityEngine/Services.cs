@@ -181,6 +181,7 @@ namespace UnityEngine
 	public class AssetBundle
 	{
 		public Object Load(string name) { return null; }
+		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 
 	public class Event
