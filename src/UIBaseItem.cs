@@ -200,6 +200,14 @@ public class UIBaseItem : MonoBehaviour
                 m_parent_item = base_item;
             }
 
+            // A non-root parent's anchors overwrite this item's anchors before its rect is
+            // computed, so they take effect from this layout.
+            if ((base_item is UIRootItem) == false)
+            {
+                m_anchorHor = base_item.m_anchorHor;
+                m_anchorVer = base_item.m_anchorVer;
+            }
+
             // Zoom multiplies down the tree. For example, a parent at 1.1 and a local pulse of
             // -0.05 give 0.95 * 1.1 = 1.045.
             m_zoom = (1.0f + m_localzoom) * base_item.m_zoom;
@@ -208,14 +216,6 @@ public class UIBaseItem : MonoBehaviour
             m_globalCoord = m_localCoord * base_item.m_zoom - 0.5f * (m_zoom - 1.0f) * LocalSize + base_item.m_globalCoord;
             Vector2 size = LocalSize * m_zoom;
             m_rect = GUITransformer.TransformRect(new Rect(m_globalCoord.x, m_globalCoord.y, size.x, size.y), m_anchorHor, m_anchorVer);
-
-            // A non-root parent's anchors overwrite this item's anchors after its rect is
-            // computed, so they take effect from the next layout.
-            if ((base_item is UIRootItem) == false)
-            {
-                m_anchorHor = base_item.m_anchorHor;
-                m_anchorVer = base_item.m_anchorVer;
-            }
         }
         else
         {

@@ -134,7 +134,8 @@ public class UIRootItem : UIImage, IComparer<UIRootItem>
                 }
             }
         }
-        else if (Input.GetMouseButtonUp(0))
+        // A press and release within one frame make both Down and Up true: the release is read too.
+        if (Input.GetMouseButtonUp(0))
         {
             m_pressed_one = null;
             if (m_dragged_one)

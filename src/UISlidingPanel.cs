@@ -125,7 +125,7 @@ public class UISlidingPanel : UIArea {
 	}
 	// magnétisme par le centre
 	private Vector2 magnet_decal_by_center() {
-		// m_parent is read without a null check here, unlike the cell variant.
+		if(m_parent == null) {return Vector2.zero;}
 		Vector2 central = m_parent.ComputedRect.center;
 		if(m_subitems != null) {
 			float best_dst = float.MaxValue;

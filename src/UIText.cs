@@ -54,7 +54,7 @@ public class UIText : UIBaseItem {
 
 	protected override void on_gui() {
 		if(DirtyContent) {
-			mem_size = m_font.CalculateSize(m_text, m_textHeight);
+			if(m_font != null) {mem_size = m_font.CalculateSize(m_text, m_textHeight);}
 			mem_text = m_text;
 			mem_height = m_textHeight;
 			mem_OverrideColor = m_OverrideColor;
@@ -68,7 +68,7 @@ public class UIText : UIBaseItem {
 		if(m_hotspot == GUIHorizontalAnchor.Right) {m_rect.x -= m_rect.width;}
 		if(m_hotspot == GUIHorizontalAnchor.Center) {m_rect.x -= m_rect.width/2;}
 		resize_bitmap_string();
-		if(m_patch != null) {
+		if(m_patch != null && m_bitmap_string_display != null) {
 			int n = m_bitmap_string_display.pos.Length;
 			// The existing patch is reused while it has enough slots; glyphs no longer used are
 			// collapsed to empty rects. A longer string makes the patch be rebuilt.

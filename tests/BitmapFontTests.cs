@@ -71,4 +71,18 @@ public class BitmapFontTests
 		Assert.Equal(new Vector2(31, 16), text.LocalSize);
 		Assert.Equal(new Rect(169, 100, 31, 16), text.ComputedRect);
 	}
+
+	[Fact]
+	public void UITextWithoutAFontIsDrawnWithoutError()
+	{
+		TestWorld.Fresh();
+		UIRootItem page = UiKit.Page("Hud");
+		UIText text = UiKit.Text(page, "score", "AV", 0, 100);
+		text.m_font = null;
+		Engine.Frames(2);
+		Assert.NotNull(page.m_cache);
+		text.m_text = "VA";	// laid out again over its patch
+		Engine.Frame();
+		Assert.Empty(Engine.Exceptions);
+	}
 }

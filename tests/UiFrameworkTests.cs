@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -141,6 +143,57 @@ public class UiFrameworkTests
 		Engine.Frame();
 		Assert.NotSame(a.m_patch.m_mesh, b.m_patch.m_mesh);
 		Assert.Equal(0, b.m_patch.m_offset);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ClickPressedAndReleasedWithinOneFrameIsReleased()
+	{
+		TestWorld.Fresh();
+		UIRootItem main = UiKit.Page("Main");
+		UIImage start = UiKit.Button(main, "start", 40, 40);
+		Input.mousePosition = UiKit.Point(start);
+		Input.TapMouseButton(0);
+		Engine.Frame();
+		Assert.Contains(start, main.m_just_pressed);
+		Assert.Contains(start, main.m_released);
+	}
+
+	[Fact]
+	public void ChildOfAnAnchoredAreaTakesItsAnchorsAtTheFirstLayout()
+	{
+		TestWorld.Fresh();
+		UIRootItem page = UiKit.Page("Hud");
+		page.m_editionRez = new Vector2(480, 640);	// the screen is 480 pixels wider: right anchors move by 480
+		UIArea bar = UiKit.Item<UIArea>(page, "bar", 380, 0);
+		bar.m_anchorHor = GUIHorizontalAnchor.Right;
+		UIImage icon = UiKit.Item<UIImage>(bar, "icon", 10, 0, 20, 20);
+		Engine.Frames(2);
+		Assert.Equal(860, bar.ComputedRect.x);
+		Assert.Equal(870, icon.ComputedRect.x);
+	}
+
+	[Fact]
+	public void RecolouringATextRecoloursEveryGlyph()
+	{
+		TestWorld.Fresh();
+		UIRootItem page = UiKit.Page("Hud");
+		UIText text = UiKit.Text(page, "score", "12:30", 0, 100);
+		Engine.Frame();
+		text.m_patch.change_colors(Color.red);
+		Color[] colors = (Color[])typeof(UICache.UIMesh).GetField("tbl_colors", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(text.m_patch.m_mesh);
+		Assert.All(new ArraySegment<Color>(colors, text.m_patch.m_offset, 4 * text.m_patch.m_count), c => Assert.Equal(Color.red, c));
+	}
+
+	[Fact]
+	public void CentreSnappingPanelOutsideAClippedAreaUpdatesWithoutError()
+	{
+		TestWorld.Fresh();
+		UIRootItem page = UiKit.Page("Store");
+		UISlidingPanel panel = UiKit.Item<UISlidingPanel>(page, "list", 0, 0, 600, 100);
+		panel.m_UseCenterAlgo = true;
+		UiKit.Item<UIImage>(panel, "cell", 0, 0, 200, 100);
+		Engine.Frames(3);
 		Assert.Empty(Engine.Exceptions);
 	}
 }

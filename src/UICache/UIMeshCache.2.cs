@@ -25,7 +25,7 @@ namespace UICache
         /// </summary>
         private Dictionary<Texture, Material> m_dico_mat = new Dictionary<Texture, Material>();
         private Shader m_shader = Shader.Find("Mobile/Particles/Alpha Blended");
-        private Material m_zclipper = new Material(Shader.Find("GUI/ZClipper"));
+        private Material m_zclipper = Shader.Find("GUI/ZClipper") == null ? null : new Material(Shader.Find("GUI/ZClipper"));
         private bool f_dirty=true;
 
         public UIMeshCache()

@@ -225,7 +225,7 @@ namespace UICache
 
 		public void change_colors(Color color)
 		{
-			change_colors(color, 1);
+			change_colors(color, m_count);
 		}
 
 		public void change_colors(Color color, int count)

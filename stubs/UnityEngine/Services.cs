@@ -75,13 +75,15 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static bool[] s_buttons = new bool[3], s_previous = new bool[3], s_down = new bool[3], s_up = new bool[3];
+		static bool[] s_buttons = new bool[3], s_previous = new bool[3], s_down = new bool[3], s_up = new bool[3], s_tapped = new bool[3];
 		static HashSet<KeyCode> s_pressed = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>();
 		public static Vector3 mousePosition;
 		public static Touch[] touches = new Touch[0];
 
 		/// <summary>Driver: holds a mouse button down or lets it go; Down/Up show on the next frame.</summary>
 		public static void SetMouseButton(int button, bool down) { s_buttons[button] = down; }
+		/// <summary>Driver: a mouse button pressed and let go between two frames; Down and Up both show on the next frame.</summary>
+		public static void TapMouseButton(int button) { s_tapped[button] = true; }
 		/// <summary>Driver: a key pressed, seen by GetKeyDown on the next frame.</summary>
 		public static void PressKey(KeyCode key) { s_pressed.Add(key); }
 
@@ -94,8 +96,9 @@ namespace UnityEngine
 		{
 			for (int i = 0; i < 3; i++)
 			{
-				s_down[i] = s_buttons[i] && !s_previous[i];
-				s_up[i] = !s_buttons[i] && s_previous[i];
+				s_down[i] = s_buttons[i] && !s_previous[i] || s_tapped[i];
+				s_up[i] = !s_buttons[i] && s_previous[i] || s_tapped[i];
+				s_tapped[i] = false;
 				s_previous[i] = s_buttons[i];
 			}
 			s_keysDown = s_pressed;
@@ -103,7 +106,7 @@ namespace UnityEngine
 		}
 		internal static void Reset()
 		{
-			for (int i = 0; i < 3; i++) s_buttons[i] = s_previous[i] = s_down[i] = s_up[i] = false;
+			for (int i = 0; i < 3; i++) s_buttons[i] = s_previous[i] = s_down[i] = s_up[i] = s_tapped[i] = false;
 			s_pressed.Clear(); s_keysDown.Clear();
 			mousePosition = Vector3.zero;
 			touches = new Touch[0];
