@@ -160,13 +160,14 @@ public class UIAnimation : MonoBehaviour
 		if (m_is_moving)
 		{
 			UIBaseItem item = this.gameObject.GetComponent<UIBaseItem>();
-			// A zero m_TransitionTime gives an infinite or NaN percent; infinity snaps to the end.
+			// A zero m_TransitionTime gives an infinite or NaN percent; either snaps to the end.
 			float percent = (t - m_start_time) / m_TransitionTime;
-			if (percent >= 1.0f) // finish 
+			if (percent >= 1.0f || float.IsNaN(percent)) // finish 
 			{
 				percent = 1.0f;
 				m_is_moving = false;
-				// The event fires before the final position is written in this same frame.
+				// The event fires before the final position is written in this same frame; a move the
+				// handler starts back begins from that position.
 				if (m_DeployIsAim)
 				{
 					if (Deployed != null)
@@ -182,6 +183,8 @@ public class UIAnimation : MonoBehaviour
 						Reduced();
 					}
 				}
+				if (m_is_moving)
+					percent = 0.0f;
 			}
 			
 			if (m_DeployIsAim)

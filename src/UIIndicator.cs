@@ -54,7 +54,7 @@ public class UIIndicator : MonoBehaviour
                 float nowY = maxY > 0 ? (-m_Slider.m_localCoord.y) / maxY : 0;
                 SliderPos = new Vector2(nowX, nowY);
             }
-            catch { }
+            catch (System.Exception e) { Debug.LogError(e); }
         }
     }
 }

@@ -154,7 +154,7 @@ public class UISlidingPanel : UIArea {
 				return x_y;
 			}
 		}
-		return m_localCoord;
+		return -m_localCoord;
 	}
 	// magnétisme par le rectangle
 	private Vector2 magnet_decal_by_cell() {
@@ -179,9 +179,9 @@ public class UISlidingPanel : UIArea {
 				}
 			}
 		}
-		// Without a target or with a degenerate rect, the current position is returned, making the
-		// offset zero and leaving the spring centred where it is.
-		if(premier || parent_r.width == 0.0f && parent_r.height == 0.0f || subitem_r.width == 0.0f || subitem_r.height == 0.0f) {return m_localCoord;}
+		// Without a target or with a degenerate rect, the current position is returned negated, making
+		// the shifted position zero and leaving the spring centred where it is.
+		if(premier || parent_r.width == 0.0f && parent_r.height == 0.0f || subitem_r.width == 0.0f || subitem_r.height == 0.0f) {return -m_localCoord;}
 		if(intersection_exists(parent_r, enfants)) {
 			parent_r = intersection(parent_r, enfants);
 		}
@@ -254,8 +254,8 @@ public class UISlidingPanel : UIArea {
 
 	private void solve_over(ref float x, ref float xp, float w0, float khi) {
 		float delta_t = UI.DeltaTime;
-		float w1 = -khi*w0+w0*Mathf.Sqrt(khi-1.0f);
-		float w2 = -khi*w0-w0*Mathf.Sqrt(khi-1.0f);
+		float w1 = -khi*w0+w0*Mathf.Sqrt(khi*khi-1.0f);
+		float w2 = -khi*w0-w0*Mathf.Sqrt(khi*khi-1.0f);
 		float A = x+(w1*x-xp)/(w2-w1);
 		float B = -(w1*x-xp)/(w2-w1);
 		x = A*Mathf.Exp(w1*delta_t)+B*Mathf.Exp(w2*delta_t);

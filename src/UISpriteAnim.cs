@@ -42,12 +42,12 @@ public class UISpriteAnim : MonoBehaviour {
 		// Fewer than two frames means nothing to animate.
 		if(sprites < 2) {return;}
 		adder += UI.DeltaTime;
-		// Mathf.Sign lets a negative fps pass the test as well.
-		if(adder*fps >= Mathf.Sign(fps))
+		// Mathf.Abs lets a negative fps pass the test as well.
+		if(adder*Mathf.Abs(fps) >= 1.0f)
 		{
 			// Subtracting one frame period keeps the leftover time instead of dropping it, so the
 			// rate holds when frames are uneven.
-			adder -= (1.0f/fps);
+			adder -= (1.0f/Mathf.Abs(fps));
 			id_image = (id_image+1)%sprites;
 			sprite();
 		}
