@@ -120,9 +120,10 @@ public static partial class Battlefield
 		return b;
 	}
 
-	/// <summary>A ZeppelinSpawner at (-7, 4) launching the zeppelin prefab every second.</summary>
+	/// <summary>A ZeppelinSpawner at (-7, 4) launching the zeppelin prefab every second, beside the level's wave manager (running no waves).</summary>
 	public static ZeppelinSpawner Zeppelins(Unit zeppelin)
 	{
+		new GameObject("wavemanager").AddComponent<WaveManager>().enabled = false;
 		GameObject go = new GameObject("zeppelin spawner");
 		go.transform.position = new Vector3(-7f, 4f, 0f);
 		ZeppelinSpawner s = go.AddComponent<ZeppelinSpawner>();

@@ -80,6 +80,7 @@ public class MenuShopTests
 	public void MissionRowsShowGradesLinesAndTheButtonsSwapMissionAndAchievementPanels()
 	{
 		Game game = UiKit.MenuGame();
+		UiKit.Sounds();	// the completed line's success sound
 		Grades grades = game.GetComponent<Grades>();
 		Mission done = grades.Missions[0];
 		MissionCounters.missions[0].f_completed = true;

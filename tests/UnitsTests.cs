@@ -169,6 +169,7 @@ public class UnitsTests : IDisposable
 	public void HitChangingTheBasesDamageStateShakesTheCameraUntilTheIntensityIsSpent()
 	{
 		Battlefield.Build();
+		new GameObject("wavemanager").AddComponent<WaveManager>().enabled = false;	// the level's, running no waves
 		Battlefield.Play();
 		Transform camera = Camera.main.transform;
 		Vector3 origin = camera.position;
