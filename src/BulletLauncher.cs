@@ -38,9 +38,9 @@ public class BulletLauncher : MonoBehaviour
         if (m_Munition != null)
         {
             Munition munition;
-            // True when the cache created a new instance; reused instances get Start sent again
-            // below to reset them.
-            bool a = Cache.Instance(m_Munition, out munition);
+            // True when the cache reused a pooled instance, which gets Start sent again below to
+            // reset it.
+            bool reused = Cache.Instance(m_Munition, out munition);
 
             // Layer name is built from the team, e.g. "munition human"; a missing layer makes
             // NameToLayer return -1.
@@ -70,7 +70,7 @@ public class BulletLauncher : MonoBehaviour
                     break;
             }
 
-            if (a)
+            if (reused)
             {
                 munition.transform.SendMessage("Start", SendMessageOptions.DontRequireReceiver);
             }
@@ -89,7 +89,7 @@ public class BulletLauncher : MonoBehaviour
         if (m_Munition != null)
         {
             Munition munition;
-            bool b = Cache.Instance(m_Munition, out munition);
+            bool reused = Cache.Instance(m_Munition, out munition);
             // The ammunition category only applies to Bullet and Laser munitions.
             if (munition is Bullet)
                 (munition as Bullet).Category = m_munitionCategory;
@@ -117,7 +117,7 @@ public class BulletLauncher : MonoBehaviour
                     break;
             }
 
-            if (b)
+            if (reused)
             {
                 munition.transform.SendMessage("Start", SendMessageOptions.DontRequireReceiver);
             }

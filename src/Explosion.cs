@@ -64,9 +64,9 @@ public class Explosion : MonoBehaviour
 		pos.z = pos.z - 0.1f;
 
 		Explosion explosion;
-		// When the cache had to create a fresh object, Start is sent by hand so the handler and
-		// sprite sheet get set up.
-		bool was_empty = Cache.Instance<Explosion>(Instance, out explosion);
+		// When the cache reused a pooled object, Start is sent by hand so the handler and
+		// sprite sheet get set up again.
+		bool reused = Cache.Instance<Explosion>(Instance, out explosion);
 
 		explosion.transform.position = pos;
 		explosion.transform.localScale = new Vector3(size,size,size);
@@ -74,7 +74,7 @@ public class Explosion : MonoBehaviour
 
 		explosion.enabled = true;
 
-		if (was_empty)
+		if (reused)
 		{
 			explosion.SendMessage ("Start", SendMessageOptions.DontRequireReceiver);
 		}

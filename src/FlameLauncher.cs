@@ -115,7 +115,7 @@ public class FlameLauncher : BulletLauncher
         if (num == 0)
             return;
         Flame flame;
-        bool a = Cache.Instance((Flame)m_Munition, out flame);
+        bool reused = Cache.Instance((Flame)m_Munition, out flame);
         flame.gameObject.layer = LayerMask.NameToLayer("munition " + Membership.Team.ToString().ToLowerInvariant());
         flame.Membership.Team = Membership.Team;
         flame.Membership.Color = Membership.Color;
@@ -123,7 +123,7 @@ public class FlameLauncher : BulletLauncher
         flame.m_Info = new ColliderInfo();
         flame.m_Info.id_first_particle = first;
         flame.m_Info.num_particles = num;
-        if (a)
+        if (reused)
         {
             flame.transform.SendMessage("Start", SendMessageOptions.DontRequireReceiver);
         }

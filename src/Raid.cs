@@ -77,8 +77,8 @@ public class Raid: MonoBehaviour {
             pos = transform.position;
             if (dropIndex < m_NumDrop && pos.x > dropPoints[dropIndex]) {
                 Bomb bomb;
-                // f_start reports a newly created bomb, which is given Start by message once it is
-                // set up.
+                // f_start reports a bomb reused from the cache, which is given Start by message once
+                // it is set up.
                 bool f_start = Cache.Instance<Bomb>(m_Bomb, out bomb);
                 
                 bomb.name = "bomb_" + dropIndex;

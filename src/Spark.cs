@@ -30,9 +30,9 @@ public class Spark : MonoBehaviour
 	public static Spark Create(Transform transform, UnitColor color)
 	{
 		Spark spark;
-		// Start is sent by hand only for freshly created objects; a reused spark keeps the sprite
-		// sheet its Start picked earlier.
-		var was_empty = Cache.Instance<Spark>(Instance, out spark);
+		// Start is sent by hand only to a reused spark, so it picks the sprite sheet of its new
+		// colour; the engine starts a freshly created one.
+		var reused = Cache.Instance<Spark>(Instance, out spark);
 
 		spark.Membership.Color = color;
 
@@ -41,7 +41,7 @@ public class Spark : MonoBehaviour
 
 		spark.enabled = true;
 
-		if (was_empty)
+		if (reused)
 		{
 			spark.SendMessage ("Start", SendMessageOptions.DontRequireReceiver);
 		}

@@ -157,7 +157,7 @@ public class ghost : Unit
 			if (dropIndex<m_NumDrop && pos.x>dropPoints[dropIndex])
 			{
 				Alien_Paratrooper paratrooper;
-				bool newPara = Cache.Instance(m_Paratrooper, out paratrooper);
+				bool reused = Cache.Instance(m_Paratrooper, out paratrooper);
 				paratrooper.transform.localScale = m_Paratrooper.transform.localScale;
 				paratrooper.name = "alien_para_"+dropIndex;
 				paratrooper.Membership.Team = Membership.Team;
@@ -172,8 +172,8 @@ public class ghost : Unit
 					// so it keeps auto positioning instead.
 					paratrooper.m_SpawnPosition = (float)(dropIndex) / (float)(m_NumDrop-1);
 				}
-				// Only a fresh instance needs Start sent by hand.
-				if (newPara)
+				// Only a reused instance needs Start sent by hand; the engine starts a fresh one.
+				if (reused)
 				{
 					paratrooper.SendMessage("Start", SendMessageOptions.DontRequireReceiver);
 				}
