@@ -158,7 +158,7 @@ public class Explosion : MonoBehaviour
 		m_Membership.OnTeamChange -= TeamChangeHandler;
 	}
 
-	void TeamChangeHandler(TeamMember sender, Team color)
+	void TeamChangeHandler(TeamMember sender, Team team)
 	{
 		UpdateSpriteSheet();
 	}

@@ -7,7 +7,7 @@ public class TeamMember : MonoBehaviour {
     public delegate void ColorChangeDelegate(TeamMember sender, UnitColor color);
     public event ColorChangeDelegate OnColorChange;
 
-    public delegate void TeamChangeDelegate(TeamMember sender, Team color);
+    public delegate void TeamChangeDelegate(TeamMember sender, Team team);
     public event TeamChangeDelegate OnTeamChange;
 
     [SerializeField]
