@@ -300,8 +300,8 @@ public class Base : MonoBehaviour
         {
             // Skin prefix depends on the cosmetic patch owned for the base's team; unknown keys
             // use the plain defence sheet.
-            string component = (this.Membership.Team == Team.Human) ? "base_h_patch" : "base_a_patch";
-            switch (Game.Instance.m_account.get_key(component))
+            string patchKey = (this.Membership.Team == Team.Human) ? "base_h_patch" : "base_a_patch";
+            switch (Game.Instance.m_account.get_key(patchKey))
             {
                 case "idCusto06": return "redStar";
                 case "idCusto07": return "stellar";

@@ -47,8 +47,8 @@ public static class Cache {
 			}
 		}
 		
-		GameObject go2 = (GameObject)MonoBehaviour.Instantiate(obj.gameObject);
-		ret = go2.GetComponent<T>();
+		GameObject created = (GameObject)MonoBehaviour.Instantiate(obj.gameObject);
+		ret = created.GetComponent<T>();
 		return false;
 	}
 	

@@ -59,7 +59,7 @@ public class FlameLauncher : BulletLauncher
                         position.z = Random.Range(-1f, 1f);
                         particle.forward = transform.forward;
                         particle.up = transform.up;
-                        particle.pos = (Vector3)position;
+                        particle.pos = position;
                         particle.speed = speed;
                         particle.lifetime = lifetime;
                     }
