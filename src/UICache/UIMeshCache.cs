@@ -1,244 +1,295 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace UICache 
+namespace UICache
 {
-	/// <summary>
-	/// Collects quads into one mesh. Quad n owns vertices 4n to 4n+3. After create(), only patching
-	/// is possible; adding more quads needs a new mesh.
-	/// </summary>
-	public class UIMesh {
-		private List<Vector3> m_vertices = new List<Vector3>();
-		private List<Vector2> m_uv = new List<Vector2>();
-		private List<Color> m_colors = new List<Color>();
-		private List<int> m_indices = new List<int>();
-		private List<bool> m_flags = new List<bool>();
+    /// <summary>
+    /// Batches interface items into meshes keyed first by depth, then by material, so one draw
+    /// covers every quad sharing a depth and material.
+    /// </summary>
+    public class UIMeshCache
+    {
+        private UIBaseItem m_root;
+        /// <summary>
+        /// Sorted by depth so that flush copies meshes into the display list in ascending depth
+        /// order.
+        /// </summary>
+        private SortedDictionary<int, Dictionary<Material, UIMesh>> m_dico_mesh = new SortedDictionary<int, Dictionary<Material, UIMesh>>();
+        /// <summary>
+        /// Display list in draw order; a Dictionary keeps insertion order here only while no
+        /// entries are removed between rebuilds.
+        /// </summary>
+        private Dictionary<UIMesh, Material> m_dico_display = new Dictionary<UIMesh, Material>();
+        /// <summary>
+        /// One material per texture, so images sharing a texture batch into the same mesh.
+        /// </summary>
+        private Dictionary<Texture, Material> m_dico_mat = new Dictionary<Texture, Material>();
+        private Shader m_shader = Shader.Find("Mobile/Particles/Alpha Blended");
+        private Material m_zclipper = Shader.Find("GUI/ZClipper") == null ? null : new Material(Shader.Find("GUI/ZClipper"));
+        private bool f_dirty=true;
 
-		private Vector3[] tbl_vertices;
-		private Vector2[] tbl_uv;
-		private Color[] tbl_colors;
-		private bool[] tbl_flags;
-		private bool f_any;
+        public UIMeshCache()
+        {
+        }
 
-		private Mesh m_mesh;
-		private bool f_dirty = true;
-		public float m_depth = 0;
+        /// <summary>
+        /// Moves every pending mesh into the display list and empties the pending set, so later
+        /// items start fresh meshes and draw after the moved ones. Adding a mesh already in the
+        /// display list throws.
+        /// </summary>
+        public void flush()
+        {
+            foreach (KeyValuePair<int, Dictionary<Material, UIMesh>> p in m_dico_mesh)
+            {
+                foreach (KeyValuePair<Material, UIMesh> p2 in p.Value)
+                {
+                    m_dico_display.Add(p2.Value, p2.Key);
+                }
+            }
 
-		public int add_quad(Rect rscreen, Rect rtex, Color color)
-		{
-			int offset = m_vertices.Count;
+            m_dico_mesh.Clear();
+        }
 
-			float rx1 = rscreen.x;
-			float rx2 = rx1 + rscreen.width;
-			float ry1 = rscreen.y;
-			float ry2 = ry1 + rscreen.height;
-			
-			// The vertex order is top-left, bottom-left, bottom-right, top-right. The uv list uses
-			// the same order with v flipped.
-			m_vertices.Add(new Vector3(rx1, ry1, m_depth));
-			m_vertices.Add(new Vector3(rx1, ry2, m_depth));
-			m_vertices.Add(new Vector3(rx2, ry2, m_depth));
-			m_vertices.Add(new Vector3(rx2, ry1, m_depth));
+        /// <summary>
+        /// Returns null when the standard shader is missing; get_mesh would then throw on the null
+        /// key.
+        /// </summary>
+        private Material get_material(Texture tex)
+        {
+            if (!m_dico_mat.ContainsKey(tex))
+            {
+                if (m_shader == null)
+                {
+                    Debug.LogError("Shader UI standard est absent.");
+                    return null;
+                }
+                Material m = new Material(m_shader);
+                m.mainTexture = tex;
+                m_dico_mat.Add(tex, m);
+            }
+            return m_dico_mat[tex];
+        }
 
-			float u1 = rtex.x;
-			float v1 = rtex.y;
-			float u2 = u1 + rtex.width;
-			float v2 = v1 + rtex.height;
-			
-			m_uv.Add(new Vector2(u1, v2));
-			m_uv.Add(new Vector2(u1, v1));
-			m_uv.Add(new Vector2(u2, v1));
-			m_uv.Add(new Vector2(u2, v2));
+        private Dictionary<Material, UIMesh> get_depth(int depth)
+        {
+            if (!m_dico_mesh.ContainsKey(depth))
+            {
+                m_dico_mesh.Add(depth, new Dictionary<Material, UIMesh>());
+            }
+            return m_dico_mesh[depth];
+        }
 
-			m_colors.Add(color);
-			m_colors.Add(color);
-			m_colors.Add(color);
-			m_colors.Add(color);
+        private UIMesh get_mesh(int depth, Material mat)
+        {
+            Dictionary<Material,UIMesh> dico = get_depth(depth);
+            if (!dico.ContainsKey(mat))
+            {
+                dico.Add(mat, new UIMesh());
+            }
+            return dico[mat];
+        }
 
-			m_indices.Add(offset);
-			m_indices.Add(offset + 1);
-			m_indices.Add(offset + 2);
-			
-			m_indices.Add(offset);
-			m_indices.Add(offset + 2);
-			m_indices.Add(offset + 3);
 
-			//hacky active/noactive testing
-			m_flags.Add((rscreen.width != 0) && (rscreen.height != 0));
 
-			return offset;
-		}
+        /// <summary>
+        /// Walks the item tree and records in each item's patch which mesh and quad range it owns,
+        /// so it can be updated later without a rebuild.
+        /// </summary>
+        private void buildcache(UIBaseItem item, int depth)
+        {
+            item.m_patch = new PatchInfo();
+            item.m_patch.m_cache = this;
 
-		public void patch_coord(int offset, Rect newrect)
-		{
-			float rx1 = newrect.x;
-			float rx2 = rx1 + newrect.width;
-			float ry1 = newrect.y;
-			float ry2 = ry1 + newrect.height;
-			
-			tbl_vertices[offset].x = rx1;
-			tbl_vertices[offset].y = ry1;
-			tbl_vertices[offset + 1].x = rx1;
-			tbl_vertices[offset + 1].y = ry2;
-			tbl_vertices[offset + 2].x = rx2;
-			tbl_vertices[offset + 2].y = ry2;
-			tbl_vertices[offset + 3].x = rx2;
-			tbl_vertices[offset + 3].y = ry1;
-			//disable after set
-			tbl_flags[offset >> 2] = (rx2 != 0) && (ry2 != 0);
 
-			f_dirty = true;
-		}
+            // Depth grows by one per tree level and shrinks by the item's ordering depth, so
+            // children sort after their parents unless an ordering depth pulls them back.
+            depth -= (int)item.m_OrderingDepth;
 
-		public void patch_uv(int offset, Rect newrect)
-		{
-			float u1 = newrect.x;
-			float v1 = newrect.y;
-			float u2 = u1 + newrect.width;
-			float v2 = v1 + newrect.height;
-			
-			tbl_uv[offset].x = u1;
-			tbl_uv[offset].y = v2;
-			tbl_uv[offset + 1].x = u1;
-			tbl_uv[offset + 1].y = v1;
-			tbl_uv[offset + 2].x = u2;
-			tbl_uv[offset + 2].y = v1;
-			tbl_uv[offset + 3].x = u2;
-			tbl_uv[offset + 3].y = v2;
+            if (item is UIImage)
+            {
+                UIImage image = item as UIImage;
+                if (image.Image != null)
+                {
+                    Material mat = get_material(image.Image);
+                    UIMesh m = get_mesh(depth, mat);
 
-			f_dirty = true;
-		}
+                    int i;
+                    if (item.Visible)
+                    {
+                        i = m.add_quad(image.ScreenRect, image.UVRect, Color.white);
+                    }
+                    else
+                    {
+                        // Hidden items still reserve a zero-size quad so their patch offset and
+                        // count stay valid if they are shown later.
+                        i = m.add_quad(new Rect(0f,0f,0f,0f), image.UVRect, Color.white);
+                    }
+                    item.m_patch.m_mesh = m;
+                    item.m_patch.m_offset = i;
+                    item.m_patch.m_count = 1;
+                }
+            }else if (item is UIText)
+            {
+                UIText text = (UIText)item;
+                BitmapString bitmap_display = text.m_bitmap_string_display;
+                if (bitmap_display != null)
+                { 
+                    UIMesh m = get_mesh(depth, bitmap_display.mat);
+                    int i0 = 0;
 
-		/// <summary>
-		/// count is a number of whole quads starting at offset, 4 vertices each.
-		/// </summary>
-		public void patch_colors(int offset, Color color, int count)
-		{
-			for (int i = 0; i < 4*count; ++i)
-			{
-				tbl_colors[offset + i] = color;
-			}
-			f_dirty = true;
-		}
+                    if (item.Visible)
+                    {
+                        for (int i = 0; i < bitmap_display.pos.Length; i ++)
+                        {
+                            // The text's quads are taken as one contiguous run from i0; this
+                            // relies on add_quad returning consecutive indices within one mesh.
+                            int i1 = m.add_quad(bitmap_display.pos[i], bitmap_display.uv[i], bitmap_display.color);
+                            if (i == 0)
+                            {
+                                i0 = i1;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        Rect rect_void = new Rect(0f, 0f, 0f, 0f);
+                        for (int i = 0; i < bitmap_display.pos.Length; i++)
+                        {
+                            int i1 = m.add_quad(rect_void, bitmap_display.uv[i], bitmap_display.color);
+                            if (i == 0)
+                            {
+                                i0 = i1;
+                            }
+                        }
+                    }
+                    item.m_patch.m_mesh = m;
+                    item.m_patch.m_offset = i0;
+                    // The count covers every glyph even when none are shown, matching the quads
+                    // reserved in the hidden branch.
+                    item.m_patch.m_count = bitmap_display.pos.Length;
+                }
+            }
+            else if (item is UIClippedArea)
+            {
+                if (m_zclipper == null)
+                {
+                    Debug.LogError("shader de clipping indisponible");
+                }
+                else
+                {
+                    UIClippedArea area = (UIClippedArea)item;
 
-		private bool test_any()
-		{
-			int size = tbl_flags.Length;
-			for (int i = 0; i < size; ++i)
-				if (tbl_flags[i])
-					return true;
-			return false;
-		}
+                    UIMesh m = get_mesh(depth, m_zclipper);
+                    // The four border quads sit in front of the clipped content.
+                    m.m_depth = -0.1f;
 
-		public void create()
-		{
-			m_mesh = new Mesh();
-			m_mesh.Clear();
+                    Rect rect_void = new Rect(0f, 0f, 0f, 0f);
 
-			tbl_vertices = m_vertices.ToArray();
-			tbl_uv = m_uv.ToArray();
-			tbl_colors = m_colors.ToArray();
-			tbl_flags = m_flags.ToArray();
+                    int i0 = 0;
+                    if (item.Visible)
+                    {
+                        i0 = m.add_quad(area.RectUp, rect_void, Color.black);
+                        m.add_quad(area.RectDown, rect_void, Color.black);
+                        m.add_quad(area.RectLeft, rect_void, Color.black);
+                        m.add_quad(area.RectRight, rect_void, Color.black);
+                    }else
+                    {
+                        i0 = m.add_quad(rect_void, rect_void, Color.black);
+                        m.add_quad(rect_void, rect_void, Color.black);
+                        m.add_quad(rect_void, rect_void, Color.black);
+                        m.add_quad(rect_void, rect_void, Color.black);
+                    }
 
-			m_mesh.vertices = tbl_vertices;
-			m_mesh.uv = tbl_uv;
-			m_mesh.colors = tbl_colors;
-			m_mesh.triangles = m_indices.ToArray();
+                    item.m_patch.m_mesh = m;
+                    item.m_patch.m_offset = i0;
+                    // Clipped areas always own exactly four quads: the up, down, left and right
+                    // borders.
+                    item.m_patch.m_count = 4;
+                }
+            }
 
-			f_dirty = false;
-		}
+            if (item.m_subitems != null)
+            {
+                foreach (UIBaseItem subitem in item.m_subitems)
+                {
+                    if (subitem is UIClippedArea)
+                    {
+                        buildcache(subitem, depth + 1);
+                    }
+                    else
+                    {
+                        buildcache(subitem,depth+1);
+                    }
 
-		public void update()
-		{
-			// Uploads only after a patch. Triangles are set only in create().
-			if (f_dirty)
-			{
-				if (m_mesh == null)
-				{
-					create();
-				}
-				else
-				{
-					m_mesh.vertices = tbl_vertices;
-					m_mesh.uv = tbl_uv;
-					m_mesh.colors = tbl_colors;
-				}
-				f_any = test_any();
-				f_dirty = false;
-			}
-		}
+                }
+            }
 
-		public void draw(Material material, Matrix4x4 localToWorldMatrix)
-		{
-			if (f_any)
-			{
-				material.SetPass(0);
-				Graphics.DrawMeshNow(m_mesh, localToWorldMatrix);			
-			}
-		}
+            // After the children are built, the pending meshes are flushed so the clipped content
+            // is fixed in draw order before the closing quad.
+            if ((item is UIClippedArea) && (m_zclipper != null))
+            {
+                flush();
 
-		public void draw(Material material)
-		{
-			//camera must be set!
-			if (f_any)
-			{
-				material.SetPass(0);
-				Graphics.DrawMeshNow(m_mesh, Camera.current.transform.localToWorldMatrix);			
-			}
-		}
-	}
+                UIClippedArea area = (UIClippedArea)item;
 
-	/// <summary>
-	/// Links an item to its run of m_count quads in a cached mesh, starting at vertex m_offset. The
-	/// pos argument selects a quad within that run.
-	/// </summary>
-	public class PatchInfo 
-	{
-		public UIMeshCache m_cache;
-		public UIMesh m_mesh;
-		public int m_offset = 0;
-		public int m_count = 0;
+                UIMesh m = get_mesh(depth, m_zclipper);
+                // A full-screen clipper quad is drawn behind the content and after it, then
+                // flushed by itself, so items after the area start in new meshes.
+                m.m_depth = 0.1f;
+                Rect rect_void = new Rect(0f, 0f, 0f, 0f);
+                // Reads Camera.current, which is set only during rendering callbacks; building
+                // outside them would fail here.
+                Rect rect = new Rect(0f,0f,Camera.current.pixelWidth,Camera.current.pixelHeight);
+                m.add_quad(rect, rect_void, Color.black);
 
-		public void change_coord(Rect newrect)
-		{
-			change_coord(newrect, 0);
-		}
+                flush();
+            }
+        }
 
-		public void change_coord(Rect newrect, int pos)
-		{
-			if (m_mesh == null)
-				return;
-			m_mesh.patch_coord(m_offset + 4 * pos, newrect);
-		}
+        public void set_dirty()
+        {
+            f_dirty = true;
+        }
 
-		public void change_uv(Rect newrect)
-		{
-			change_uv(newrect, 0);
-		}
+        /// <summary>
+        /// Drops all meshes and rebuilds from the root; patch indices from any earlier build stop
+        /// being valid.
+        /// </summary>
+        public void rebuild()
+        {
+            m_dico_mesh.Clear();
+            m_dico_display.Clear();
+            buildcache(m_root, 0);
+            flush();
+            f_dirty = false;
+        }
 
-		public void change_uv(Rect newrect, int pos)
-		{
-			if (m_mesh == null)
-				return;
-			m_mesh.patch_uv(m_offset + 4 * pos, newrect);
-		}
+        public static UIMeshCache create(UIRootItem root)
+        {
+            UIMeshCache cache = new UIMeshCache();
+            cache.m_root = root;
+            cache.rebuild();
+            return cache;
+        }
 
-		public void change_colors(Color color)
-		{
-			change_colors(color, m_count);
-		}
+        /// <summary>
+        /// Rebuilds first if marked dirty, then updates and draws each mesh in display order in the
+        /// camera's local space.
+        /// </summary>
+        public void draw()
+        {
+            if (f_dirty)
+            {
+                rebuild();
+            }
 
-		public void change_colors(Color color, int count)
-		{
-			if (m_cache == null || m_mesh == null)
-				return;
-			m_mesh.patch_colors(m_offset, color, count);
-		}
+            Matrix4x4 matrix = Camera.current.transform.localToWorldMatrix;
 
-		public void change_content()
-		{
-			// Throws if m_cache was never set.
-			m_cache.set_dirty();
-		}
-	}
+            foreach (KeyValuePair<UIMesh,Material> p2 in m_dico_display)
+            {
+                p2.Key.update();
+                p2.Key.draw(p2.Value, matrix);
+            }
+        }
+    }
 }
