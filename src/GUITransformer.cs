@@ -109,10 +109,8 @@ public class GUITransformer : MonoBehaviour {
 	/// </param>
 	public static Rect TransformRect (Rect _rect, GUIHorizontalAnchor _horizontalAnchor, GUIVerticalAnchor _verticalAnchor, Rect _innerRect)
 	{
-		float w_ratio = m_uiResScaleFactor;
-		
 		Vector2 itemOuterSize = new Vector2(
-			_rect.width * w_ratio, _rect.height * w_ratio);
+			_rect.width * m_uiResScaleFactor, _rect.height * m_uiResScaleFactor);
 		
 		float x = 0;
 		float y = 0;
