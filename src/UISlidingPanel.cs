@@ -150,8 +150,7 @@ public class UISlidingPanel : UIArea {
 				// scaled to local units, so the result is in the same space as m_localCoord.
 				float x = (decal.x-ComputedRect.x)/ComputedRect.width;
 				float y = (decal.y-ComputedRect.y)/ComputedRect.height;
-				var x_y = new Vector2(Mathf.Round(x*LocalSize.x), Mathf.Round(y*LocalSize.y));
-				return x_y;
+				return new Vector2(Mathf.Round(x*LocalSize.x), Mathf.Round(y*LocalSize.y));
 			}
 		}
 		return -m_localCoord;
