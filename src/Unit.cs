@@ -29,7 +29,7 @@ public class Unit : MonoBehaviour
 
     private float m_flashcountdown;
     private float m_repulse;
-    private bool f_soleslow;
+    private bool f_slowed;
     private float m_slowcountdown;
 
     public SpawnPoint m_SpawnPoint;
@@ -61,7 +61,7 @@ public class Unit : MonoBehaviour
     /// While a slow is active the unit's clock stops entirely, so anything moved by DeltaTime
     /// freezes rather than merely slowing down.
     /// </summary>
-    public float DeltaTime { get { return f_soleslow ? 0.0f : Timer.get_deltatime(Membership.Team); } }
+    public float DeltaTime { get { return f_slowed ? 0.0f : Timer.get_deltatime(Membership.Team); } }
     public float MyTime { get { return Timer.get_time(Membership.Team); } }
 
     // PROTECTED METHODS
@@ -79,7 +79,7 @@ public class Unit : MonoBehaviour
             m_Damageable.OnDie += DieHandler;
         }
 
-        f_soleslow = false;
+        f_slowed = false;
         m_repulse = 0.0f;
         m_slowcountdown = 0.0f;
         m_flashcountdown = 0.0f;
@@ -190,7 +190,7 @@ public class Unit : MonoBehaviour
     public void Slow(float time)
     {
         m_slowcountdown = time;
-        f_soleslow = true;
+        f_slowed = true;
     }
 
     /// <summary>
@@ -223,7 +223,7 @@ public class Unit : MonoBehaviour
             }
         }
 
-        if(f_soleslow)
+        if(f_slowed)
         {
             // The slow runs down on Time.deltaTime, not on the team clock, because that clock
             // reads zero while slowed.
@@ -231,7 +231,7 @@ public class Unit : MonoBehaviour
             if(m_slowcountdown <= 0)
             {
                 m_slowcountdown = 0.0f;
-                f_soleslow = false;
+                f_slowed = false;
             }
         }
 
