@@ -149,15 +149,15 @@ public class Human_Helicopter : Unit {
   }
 
   private void MoveRandom () {
-      Vector3 diff = transform.position ;
-      float distance = Vector3.Distance (diff, m_LocalTargetRandomMove);
+      Vector3 pos = transform.position ;
+      float distance = Vector3.Distance (pos, m_LocalTargetRandomMove);
       
       if ( distance < 0.01f )
           transform.position = m_LocalTargetRandomMove ;
       else {
           float dds = m_SpeedBeta * DeltaTime ;
           
-          Vector3 d = m_LocalTargetRandomMove - diff ;
+          Vector3 d = m_LocalTargetRandomMove - pos ;
           d.Normalize () ;
           
           // Within m_SpeedBeta / 6 of the target the step is scaled down linearly; e.g.
@@ -176,15 +176,15 @@ public class Human_Helicopter : Unit {
       
   }
   private void Move () {
-    Vector3 diff = transform.position ;
-    float distance = Vector3.Distance (diff, m_LocalTarget);
+    Vector3 pos = transform.position ;
+    float distance = Vector3.Distance (pos, m_LocalTarget);
     
     if ( distance < 0.01f )
       transform.position = m_LocalTarget ;
     else {
       float dds = m_Speed * DeltaTime ;
       
-      Vector3 d = m_LocalTarget - diff ;
+      Vector3 d = m_LocalTarget - pos ;
       d.Normalize () ;
       
       // Slow-down zone is m_Speed / 6; e.g. m_Speed 3 gives 0.5, and at distance 0.25 the step is

@@ -137,15 +137,15 @@ public class Human_HelicopterRpg : Unit {
 
   private void Move () {
 
-    Vector3 diff = transform.position ;
-    float distance = Vector3.Distance (diff, m_LocalTarget);
+    Vector3 pos = transform.position ;
+    float distance = Vector3.Distance (pos, m_LocalTarget);
     
     if ( distance < 0.01f )
       transform.position = m_LocalTarget ;
     else {
       float dds = m_Speed * DeltaTime ;
       
-      Vector3 d = m_LocalTarget - diff ;
+      Vector3 d = m_LocalTarget - pos ;
       d.Normalize () ;
       
       // Slows down within m_Speed / 3 of the target, twice the range of Human_Helicopter; e.g.
