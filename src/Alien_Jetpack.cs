@@ -138,12 +138,12 @@ public class Alien_Jetpack : Unit {
 		Sprite.SpriteSheet = Library.GetSpriteSheet("idle-" + Membership.ColorString);
 		m_directionString = string.Empty;
 
-		float IdleTime = UnityEngine.Random.Range(m_MinIdleTime, m_MaxIdleTime);
+		float idleTime = UnityEngine.Random.Range(m_MinIdleTime, m_MaxIdleTime);
 
 		while(m_State == State.Idle) {
-			IdleTime -= DeltaTime;
+			idleTime -= DeltaTime;
 
-			if(IdleTime < 0) {
+			if(idleTime < 0) {
 				if(UnityEngine.Random.value > 0.5)
 					m_State = State.Move;
 				else

@@ -42,12 +42,12 @@ public class Human_Zeppelin : Unit
 	{
 		base.Start();
 		
-		Base baseb = Base.Instance;
-		if (baseb!=null)
+		Base playerBase = Base.Instance;
+		if (playerBase!=null)
 		{
 			// Stops m_TargetOffset units past the base along x. With no base in the scene it stops
 			// at 5.5.
-			m_Target = baseb.transform.position.x + m_TargetOffset;
+			m_Target = playerBase.transform.position.x + m_TargetOffset;
 		}
 		else
 		{
