@@ -74,7 +74,7 @@ public class Human_Jetfighter : Unit
 		{
 			// Crash damage is dealt before Kill(), so the base is hit even if Kill() recycles this
 			// unit.
-			Base.Instance.Damageable.Hit(m_CrashDamage, global::Damageable.HitSource.storm);
+			Base.Instance.Damageable.Hit(m_CrashDamage, Damageable.HitSource.storm);
 			base.Damageable.Kill();
 		}
 	}

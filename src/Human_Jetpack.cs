@@ -197,7 +197,7 @@ public class Human_Jetpack : Unit
 		Vector3 offset = target - base.transform.position;
 		// The larger offset axis picks the sheet: mostly horizontal gives front or back, otherwise
 		// up or down; a zero offset gives "up".
-		string direction = ((!(Mathf.Abs(offset.x) > Mathf.Abs(offset.y))) ? ((!(offset.y >= 0f)) ? "down" : "up") : ((!(offset.x >= 0f)) ? "back" : "front"));
+		string direction = Mathf.Abs(offset.x) > Mathf.Abs(offset.y) ? (offset.x >= 0f ? "front" : "back") : (offset.y >= 0f ? "up" : "down");
 		if (!direction.Equals(m_directionString))
 		{
 			base.Sprite.SpriteSheet = Library.GetSpriteSheet(direction + "-" + Membership.ColorString);
