@@ -89,11 +89,11 @@ public class WaveManager : MonoBehaviour {
 	/// Cached through Weak so a destroyed manager is looked up again by name rather than kept
 	/// alive.
 	/// </summary>
-	private static Weak<WaveManager> s_intance;
+	private static Weak<WaveManager> s_instance;
 
 	public static WaveManager Instance {
 		get {
-			WaveManager retour = s_intance;
+			WaveManager retour = s_instance;
 			if (retour==null)
 			{
 				try
@@ -101,7 +101,7 @@ public class WaveManager : MonoBehaviour {
 				// Lookup failures (no object named "wavemanager" or no component) are swallowed,
 				// so callers can receive null.
 				retour = GameObject.Find("wavemanager").GetComponent<WaveManager>();
-				s_intance = retour;
+				s_instance = retour;
 				}
 				catch
 				{}
@@ -628,7 +628,7 @@ public class WaveManager : MonoBehaviour {
                 int totaldeads = m_numLateDeads + m_numEarlyDeads;
                 if (totaldeads >= 10)
                 {
-                    f_faster = ((float)m_numLateDeads / (float)totaldeads) < 0.1f;
+                    f_faster = ((float)m_numLateDeads / totaldeads) < 0.1f;
                     if (f_faster) Debug.Log("WM : fast mode"); else Debug.Log("WM : normal mode");
                     // Halving the counts makes older deaths weigh less in the next check.
                     m_numEarlyDeads /= 2;
@@ -642,7 +642,7 @@ public class WaveManager : MonoBehaviour {
 			}
 			
 			// The curve is indexed by wave number, so its time axis is in waves.
-			m_Speed = m_SpeedCurve.Evaluate((float)m_WaveCounter);
+			m_Speed = m_SpeedCurve.Evaluate(m_WaveCounter);
 			Debug.Log(string.Format("wave {0} speed {1}", m_WaveCounter, m_Speed));
 
 			// Time spent waiting for units to die is taken from the inter-wave pause.
