@@ -28,8 +28,7 @@ namespace wave
 		{
 			// The id is made once at construction and then kept through serialization. Waves refer
 			// to squads by this id.
-			Guid id = Guid.NewGuid();
-			m_Id = id.ToString();
+			m_Id = Guid.NewGuid().ToString();
 		}
 		
 		public string Id

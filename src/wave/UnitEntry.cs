@@ -36,8 +36,8 @@ namespace wave
 			UnitEntry rightEntry = y as UnitEntry;
 			
 			// Slots are looked up by the entry's m_UnitId in the WaveManager.
-			UnitSlot leftSlot = m_WaveManager.GetUnitSlot((x as UnitEntry).m_UnitId);
-			UnitSlot rightSlot = m_WaveManager.GetUnitSlot((y as UnitEntry).m_UnitId);
+			UnitSlot leftSlot = m_WaveManager.GetUnitSlot(leftEntry.m_UnitId);
+			UnitSlot rightSlot = m_WaveManager.GetUnitSlot(rightEntry.m_UnitId);
 			if (leftSlot==null)
 			{
 				// Entries that both lack a slot are equal.

@@ -44,7 +44,7 @@ namespace wave
 		int System.Collections.IComparer.Compare(object x, object y)
 		{
 			// Sorts by unit name, and throws if either slot has no unit.
-			return ((x as UnitSlot).m_Unit).name.CompareTo((y as UnitSlot).m_Unit.name);
+			return (x as UnitSlot).m_Unit.name.CompareTo((y as UnitSlot).m_Unit.name);
 		}
 	}
 }
