@@ -54,7 +54,7 @@ public class Grades : MonoBehaviour
     /// Example: with StarsToNext[1]=5 and StarsToNext[2]=8, the thresholds are 0, 5 and 13 for
     /// ranks 1, 2 and 3. m_StarsToNext needs at least 101 entries.
     /// </summary>
-    private void compose_dictionaries()
+    private void compose_thresholds()
     {
         int base_stars = 0;
         // The int.MinValue at index 0 makes sure no star count maps to rank 0.
@@ -361,7 +361,7 @@ public class Grades : MonoBehaviour
     /// </summary>
     public void init()
     {
-        compose_dictionaries();
+        compose_thresholds();
         // A new user starts from no star at rank 1; set directly, so no rank bonus is paid.
         acquiered_stars = 0;
         current_rank = 1;
