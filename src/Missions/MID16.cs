@@ -5,13 +5,13 @@ namespace Missions
 {
     public class MID16 : MissionCounter
     {
-        List<string> s;
+        List<string> used_items;
 
         public override void on_item_use(string item_productcode)
         {
             // Completes when the same item is used twice in one battle.
-            if (s.Contains(item_productcode)) f_completed = true;
-            else s.Add(item_productcode);
+            if (used_items.Contains(item_productcode)) f_completed = true;
+            else used_items.Add(item_productcode);
         }
 
         /// <summary>
@@ -20,7 +20,7 @@ namespace Missions
         /// </summary>
         public override void on_battle_begin(Team myteam)
         {
-            s = new List<string>();
+            used_items = new List<string>();
         }
 	}
 }

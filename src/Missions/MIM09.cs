@@ -10,9 +10,9 @@ namespace Missions
         /// </summary>
         public override void on_battle_end()
         {
-            int points = Score.Instance.NumCredits;
+            int credits = Score.Instance.NumCredits;
 
-            if (points >= 100 && points <= 200)
+            if (credits >= 100 && credits <= 200)
                 f_completed = true;
         }
 	}
