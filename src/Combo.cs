@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class Combo : MonoBehaviour {
-	private int m_id;
+	private int m_ratioIndex;
 	public int[] m_ComboRatio;
 	
 	public delegate void ComboChangeDelegate(int level);
@@ -28,7 +28,7 @@ public class Combo : MonoBehaviour {
 	}
 	
 	public void Reset() {
-		m_id = 0;
+		m_ratioIndex = 0;
 	}
 	
 	/// <summary>
@@ -37,7 +37,7 @@ public class Combo : MonoBehaviour {
 	public void Set(bool f_good) {
 		int previousLevel = Ratio;
 		if (f_good) {
-			m_id = Mathf.Min(m_id + 1, m_ComboRatio.Length - 1);
+			m_ratioIndex = Mathf.Min(m_ratioIndex + 1, m_ComboRatio.Length - 1);
 			
 			int newLevel = Ratio;
 			// The event fires only on a rise in level, never on a reset.
@@ -45,14 +45,14 @@ public class Combo : MonoBehaviour {
 				ComboChange(newLevel);
 			}
 		} else {
-			m_id = 0;
+			m_ratioIndex = 0;
 		}
 	}
 	
 	public int Ratio {
 		get {
 			// m_ComboRatio must hold at least one value.
-			return m_ComboRatio[m_id];
+			return m_ComboRatio[m_ratioIndex];
 		}
 	}
 }
