@@ -202,9 +202,9 @@ namespace Stockage
             try
             {
                 byte[] c = BinaryStorage.ToBytes(account);
-                string s = Application.persistentDataPath + '/' + account.m_user_id + ".db";
-                setkey(s);
-                System.IO.File.WriteAllBytes(s, Crypto.Encrypt(c, key1, key2));
+                string path = Application.persistentDataPath + '/' + account.m_user_id + ".db";
+                setkey(path);
+                System.IO.File.WriteAllBytes(path, Crypto.Encrypt(c, key1, key2));
                 return true;
             }
             catch { return false; }
