@@ -297,7 +297,7 @@ public class HUD : MonoBehaviour
 
 		// OnHeal, OnHit and OnRespawn all reuse the heal handler, which just redraws the health
 		// gauges.
-		Base.Instance.Damageable.OnDie += HandleBaseInstanceDamageableOnSomething;
+		Base.Instance.Damageable.OnDie += HandleBaseInstanceDamageableOnDie;
 		Base.Instance.Damageable.OnHeal += HandleBaseInstanceDamageableOnHeal;
 		Base.Instance.Damageable.OnHit += HandleBaseInstanceDamageableOnHeal;
 		Base.Instance.Damageable.OnRespawn += HandleBaseInstanceDamageableOnHeal;
@@ -380,10 +380,10 @@ public class HUD : MonoBehaviour
 
 	void HandleBaseInstanceDamageableOnHeal (Damageable sender, int bonus)
 	{
-		HandleBaseInstanceDamageableOnSomething(sender);
+		HandleBaseInstanceDamageableOnDie(sender);
 	}
 
-	void HandleBaseInstanceDamageableOnSomething (Damageable sender)
+	void HandleBaseInstanceDamageableOnDie (Damageable sender)
 	{
 		// Health as a percentage. For example, 50 of 200 HP gives 25, so the image is 25 px wide
 		// and y is 8.
@@ -424,7 +424,7 @@ public class HUD : MonoBehaviour
 		Storm.StormEnded -= HandleStormStormEnded;
 		if(Base.Instance != null)
 		{
-			Base.Instance.Damageable.OnDie -= HandleBaseInstanceDamageableOnSomething;
+			Base.Instance.Damageable.OnDie -= HandleBaseInstanceDamageableOnDie;
 			Base.Instance.Damageable.OnHeal -= HandleBaseInstanceDamageableOnHeal;
 			Base.Instance.Damageable.OnHit -= HandleBaseInstanceDamageableOnHeal;
 			Base.Instance.Damageable.OnRespawn -= HandleBaseInstanceDamageableOnHeal;
