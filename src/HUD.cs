@@ -188,7 +188,7 @@ public class HUD : MonoBehaviour
 		Stockage.Account player_account = Game.Instance.m_account;
 		if(player_account == null) return;
 
-		Bouton b = m_boutons[1];
+		Bouton b = m_boutons[(int)ButtonType.stop];
 
 		b.Activations = int.MaxValue;
 		if(player_account.test_marker("idEquipment06")) b.CoolDown = 30.0f;
@@ -196,7 +196,7 @@ public class HUD : MonoBehaviour
 		else if(player_account.test_marker("idEquipment04")) b.CoolDown = 40.0f;
 		else b.Activations = 0;
 
-		b = m_boutons[0];
+		b = m_boutons[(int)ButtonType.storm];
 		b.Activations = int.MaxValue;
 		if(player_account.test_marker("idEquipment09")) b.CoolDown = 25.0f;
 		else if(player_account.test_marker("idEquipment08")) b.CoolDown = 30.0f;
@@ -204,7 +204,7 @@ public class HUD : MonoBehaviour
 		else b.Activations = 0;
 
 		// Both repair buttons share tiers 10 to 12. Only one is shown, depending on m_leftside.
-		b = m_boutons[3];	// left repair
+		b = m_boutons[(int)ButtonType.repair];	// left repair
 		b.Activations = int.MaxValue;
 		if(player_account.test_marker("idEquipment12")) b.CoolDown = 30.0f;
 		else if(player_account.test_marker("idEquipment11")) b.CoolDown = 35.0f;
@@ -551,18 +551,18 @@ public class HUD : MonoBehaviour
 	void UpdateFreezeTimeOut()
 	{
 		// Runs only while a freeze is active, which is while the stop button is locked.
-		if(!m_boutons[1].Locked) return;
+		if(!m_boutons[(int)ButtonType.stop].Locked) return;
 
-		int c = 0;
+		int num_alive = 0;
 		foreach (Unit ennemy in WaveManager.Instance.m_CurrentUnits)
 		{
 			if(!ennemy.gameObject.active) continue;
 			if(ennemy.Damageable == null)	continue;
 			if(ennemy.Damageable.Dead)	continue;
 			if(!ennemy.Sprite.IsOnScreen)	continue;
-			c++;
+			num_alive++;
 		}
-		if(c == 0)
+		if(num_alive == 0)
 		{
 			CancelInvoke("FreezeTimeOut");
 			FreezeTimeOut();
