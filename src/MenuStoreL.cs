@@ -183,15 +183,15 @@ public class MenuStoreL : MonoBehaviour {
 
             // Required products that can't be equipped are dropped from the list when they are in
             // this same category and shown.
-            foreach (string house in g.requiredProducts) {
-                if (!can_equip(house))
-                    removing.Add (house);
+            foreach (string product in g.requiredProducts) {
+                if (!can_equip(product))
+                    removing.Add (product);
             }
         }
 
-        foreach (string house in removing)
-            if (name_to_goodtable.ContainsKey(house))
-                goodArray.Remove(name_to_goodtable[house]);
+        foreach (string product in removing)
+            if (name_to_goodtable.ContainsKey(product))
+                goodArray.Remove(name_to_goodtable[product]);
         
         float pos = 0;
         int sortId = 0;
@@ -241,7 +241,7 @@ public class MenuStoreL : MonoBehaviour {
                 p += each.LocalSize.y;
             }
         }
-        slider.m_h = (int)Mathf.CeilToInt(p);
+        slider.m_h = Mathf.CeilToInt(p);
     }
 
     void fill_page_headers() {
@@ -658,53 +658,53 @@ public class MenuStoreL : MonoBehaviour {
     /// </summary>
     public static bool is_equipped(string productcode) {
         if (is_ammo_alien(productcode)) {
-            string aa = Game.Instance.m_account.get_key("ammo_a");
+            string equipped = Game.Instance.m_account.get_key("ammo_a");
 
-            if (string.IsNullOrEmpty(aa) && (productcode == "idAmmo10"))
+            if (string.IsNullOrEmpty(equipped) && (productcode == "idAmmo10"))
                 return true;
 
-            if (productcode == aa)
+            if (productcode == equipped)
                 return true;
         }
 
 
         if (is_ammo_human(productcode)) {
-            string aa = Game.Instance.m_account.get_key("ammo_h");
+            string equipped = Game.Instance.m_account.get_key("ammo_h");
 
-            if (string.IsNullOrEmpty(aa) && (productcode == "idAmmo03"))
+            if (string.IsNullOrEmpty(equipped) && (productcode == "idAmmo03"))
                 return true;
 
-            if (productcode == aa)
+            if (productcode == equipped)
                 return true;
         }
 
         if (is_background(productcode)) {
-            string aa = Game.Instance.m_account.get_key("background");
+            string equipped = Game.Instance.m_account.get_key("background");
 
-            if ((productcode == "idCusto00") && string.IsNullOrEmpty(aa))
+            if ((productcode == "idCusto00") && string.IsNullOrEmpty(equipped))
                 return true;
 
-            if (productcode == aa)
+            if (productcode == equipped)
                 return true;
         }
 
         if (is_custom_base_alien(productcode)) {
-            string aa = Game.Instance.m_account.get_key("base_a_patch");
+            string equipped = Game.Instance.m_account.get_key("base_a_patch");
 
-            if ((productcode == "idCusto09") && string.IsNullOrEmpty(aa))
+            if ((productcode == "idCusto09") && string.IsNullOrEmpty(equipped))
                 return true;
 
-            if (productcode == aa)
+            if (productcode == equipped)
                 return true;
         }
 
         if (is_custom_base_human(productcode)) {
-            string aa = Game.Instance.m_account.get_key("base_h_patch");
+            string equipped = Game.Instance.m_account.get_key("base_h_patch");
 
-            if ((productcode == "idCusto08") && string.IsNullOrEmpty(aa))
+            if ((productcode == "idCusto08") && string.IsNullOrEmpty(equipped))
                 return true;
 
-            if (productcode == aa)
+            if (productcode == equipped)
                 return true;
         }
 
