@@ -33,8 +33,8 @@ public class MenuGift : MonoBehaviour {
             int idx = UnityEngine.Random.Range( 0, m_gifts.Length );
             Gift g = m_gifts[ idx ];
             // Each gift's marker counter is raised by one, and the account is flagged for saving.
-            int touch = Game.Instance.m_account.get_counter( g.marker );
-            Game.Instance.m_account.set_counter( g.marker, touch + 1 );
+            int gift_count = Game.Instance.m_account.get_counter( g.marker );
+            Game.Instance.m_account.set_counter( g.marker, gift_count + 1 );
             Game.Instance.m_account_dirty = true;
             m_name.m_text = g.description;
             m_itemIcon.Image = g.image;
