@@ -184,7 +184,7 @@ public class MenuGameover : MonoBehaviour
 
 	void Update ()
 	{
-		UIRootItem miroot = base.gameObject.GetComponent<UIRootItem> ();
+		UIRootItem miroot = gameObject.GetComponent<UIRootItem> ();
 
 
 		if (!miroot.enabled) {
