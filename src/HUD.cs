@@ -77,11 +77,11 @@ public class HUD : MonoBehaviour
 		/// Cooldown-only button: activations are unlimited until update_cooldowns sets them to 0
 		/// for unowned equipment.
 		/// </summary>
-		public void init(string uiname, float cooler)
+		public void init(string uiname, float cooldown)
 		{
 			link(uiname);
 			m_marker = null;
-			m_cooldown = cooler;
+			m_cooldown = cooldown;
 			m_charge = 1.0f;
 			m_activations = int.MaxValue;
 		}
